@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SequenceGUI : MiniGameGUI
+{
+	protected override string ResourcePathProgress{
+		get{return("Prefabs/MiniGameHiddenObjectProgress");}
+	}
+	
+	protected override string ResourcePathTask{
+		get{return("Prefabs/MiniGameHiddenObjectTask");}
+	}
+	
+	protected override void InitializeCustom()
+	{
+		m_iconInstances = new List<GameObject>();
+		m_iconShadowInstances = new List<GameObject>();
+		m_iconPrefab = Resources.Load("Prefabs/MiniGameGUIIcon",typeof(GameObject)) as GameObject;
+		if(m_iconPrefab == null)
+		{
+			Debug.LogError("iconPrefab not loaded!!");
+		}
+	}
+	
+	/// <summary>
+	/// Initialize guards itself, so only the first progress call sets up the icon lists.
+	/// </summary>
+	public override void SetProgress(int progress, int eventParam)
+	{
+		Initialize();
+		
+		UpdateIcon(progress, eventParam);
+	}
+}
