@@ -1,48 +1,60 @@
 using System;
 
+/// <summary>
+/// Order must match LocaLanguageLong so casting between the two enums by index pairs code with
+/// name.
+/// </summary>
 public enum LocaLanguageShort
 {
-	CN,
-	DA,
-	DE,
-	EN,
-	ES,
-	FR,
-	IT,
-	JP,
-	KO,
-	NL,
-	EL,
-	PL,
-	PT,
-	RU,
-	SV,
-	TUTO,
-}
+	de,      // German
+	en,
+	ja,      // Japanese
+	es_ES,   // Spanish_Spain
+	fr,
+	ru,      // Russian
+	zh,      // Chinese
+	pt_BR,   // Portuguese_Brasil
+	pt,      // Portuguese
+	pl,      // Polish
+	ko,      // Korean
+	el,
+	it,      // Italian
+	sv,      // Swedish
+	nl,      // Dutch
+	da,      // Danish
+	en_GB,
+	es,      // Spanish
+	ms,      // Malay
+	hi,      // Hindi
+	th       // Thai
+};
 
 /// <summary>
-/// Must list languages in the same order as LocaLanguageShort, because both enums share
-/// languageIndex by position. For example, index 3 is both EN and English.
+/// Entry positions must stay aligned with LocaLanguageShort.
 /// </summary>
-public enum LocaLanguageLong
-{
-	Chinese,
-	Danish,
+public enum LocaLanguageLong{
 	German,
 	English,
-	Spanish,
-	French,
-	Italian,
 	Japanese,
-	Korean,
-	Dutch,
-	Greek,
-	Polish,
-	Portuguese,
+	Spanish_Spain,
+	French,
 	Russian,
+	Chinese,
+	Portuguese_Brasil,
+	Portuguese,
+	Polish,
+	Korean,
+	Greek,
+	Italian,
 	Swedish,
-	Tutorial,
-}
+	Dutch,
+	Danish,
+	English_GB,
+	Spanish,
+	Malay,
+	Hindi,
+	Thai
+};
 
 [Serializable]
 public class LocaLanguage : IEquatable<LocaLanguage>
@@ -54,7 +66,7 @@ public class LocaLanguage : IEquatable<LocaLanguage>
 	public int languageIndex;
 
 	/// <summary>
-	/// Returns the current language as its short code string (i.e. "CN", "JP", "EN", "DE").
+	/// Returns the current language as its short code string (i.e. "zh", "ja", "en", "de").
 	/// </summary>
 	public string ToShortString()
 	{
@@ -200,8 +212,7 @@ public class LocaLanguage : IEquatable<LocaLanguage>
 
 		// else
 		UnityEngine.Debug.LogError("Unsupported 'Unity-native' language: SystemLanguage." + l);
-		// Callers must handle null for any language not listed above, including Tutorial, which
-		// has no system language.
+		// Callers must handle null for any language not listed above.
 		return (null);
 	}
 }

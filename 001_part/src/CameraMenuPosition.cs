@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public static class CameraMenuPosition
+{
+	public static void StorePosition() { }
+	public static void RestoreLastPosition() { }
+}

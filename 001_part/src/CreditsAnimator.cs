@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CreditsAnimator : MonoBehaviour
+{
+	public void StartCredits() { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class InteractableMiniGameProgress : Interactable
+{
+	public int m_progressIndex;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class InteractorClickableObject : Interactor
+{
+	public InteractableTarget[] m_receiverList;
+}

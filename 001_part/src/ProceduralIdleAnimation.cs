@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ProceduralIdleAnimation : MonoBehaviour
+{
+	public void FadeOutAnimation(float fadeTime) { }
+	public void FadeInAnimation(float fadeTime) { }
+}
