@@ -1,6 +1,41 @@
 using UnityEngine;
 
+/// <summary>
+/// A hidden object of a minigame: played (found) once, it reports its progress event to the
+/// running game and hides until the next game start.
+/// </summary>
 public class InteractableMiniGameProgress : Interactable
 {
 	public int m_progressIndex;
+
+	// Index of the icon texture the GUI shows for this object.
+	[SerializeField]
+	private int m_iconIndex = 0;
+
+	private bool m_found = false;
+
+	public override void InteractablePlay(int param, int traceDepth)
+	{
+		MiniGame current = MiniGameManager.CurrentGame;
+		if (m_found || current == null) return;
+
+		m_found = true;
+		MiniGame owner = GetComponentInParent<MiniGame>();
+		current.TriggerEvent(owner != null ? owner.m_miniGameID : current.m_miniGameID, m_progressIndex, m_iconIndex);
+		SetShown(false);
+		base.InteractablePlay(param, traceDepth);
+	}
+
+	// Broadcast by MiniGame.StartGame.
+	void ResetMiniGameProgress()
+	{
+		m_found = false;
+		SetShown(true);
+	}
+
+	private void SetShown(bool shown)
+	{
+		foreach (Renderer r in GetComponentsInChildren<Renderer>(true)) r.enabled = shown;
+		foreach (Collider c in GetComponentsInChildren<Collider>(true)) c.enabled = shown;
+	}
 }

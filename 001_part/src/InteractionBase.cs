@@ -7,13 +7,60 @@ public abstract class InteractionBase : MonoBehaviour
 	public InteractableTarget[] m_linkedReceiverList;
 	public Interactable[] m_OnlyWhenReady;
 
+	private int m_useCount = 0;
+
+	/// <summary>
+	/// Only interactions that return true get OnScreen/OffScreen when their renderer becomes
+	/// visible or invisible.
+	/// </summary>
 	public virtual bool NotifyWhenOffscreen { get { return false; } }
 
-	void Awake() { OnAwake(); }
-	protected virtual void OnAwake() { }
-	protected void Used() { }
-	public void Trigger() { Trigger(0); }
-	public void Trigger(int param) { }
-	public virtual void OnScreen() { }
-	public virtual void OffScreen() { }
+	void Awake()
+	{
+		OnAwake();
+	}
+
+	protected virtual void OnAwake()
+	{
+	}
+
+	protected void Used()
+	{
+		m_useCount++;
+	}
+
+	public void Trigger()
+	{
+		Trigger(0);
+	}
+
+	public void Trigger(int param)
+	{
+		// Only an Interactable can be played; other interactions ignore the trigger.
+		Interactable interactable = this as Interactable;
+		if (interactable != null)
+		{
+			interactable.InteractablePlay(param, 0);
+		}
+	}
+
+	void OnBecameVisible()
+	{
+		if (NotifyWhenOffscreen) OnScreen();
+	}
+
+	void OnBecameInvisible()
+	{
+		if (NotifyWhenOffscreen) OffScreen();
+	}
+
+	public virtual void OnScreen()
+	{
+		if (m_enableDebugLog) Debug.Log(Helper.GetDebugFrame() + "OnScreen -> " + name + " / " + m_name, this);
+	}
+
+	public virtual void OffScreen()
+	{
+		if (m_enableDebugLog) Debug.Log(Helper.GetDebugFrame() + "OffScreen -> " + name + " / " + m_name, this);
+	}
 }

@@ -29,7 +29,7 @@ public class LocaStringProvider : MonoBehaviour {
 		{
 			if (Instance.m_localizedDictionary.ContainsKey(key))
 			{
-				return Instance.m_localizedDictionary[key];
+				return Instance.ProcessStringSpecialChars(Instance.m_localizedDictionary[key]);
 			}
 			else
 			{

@@ -19,5 +19,12 @@ public class PlayerManager
 		get { return LanguageConverter.System2Loca(Application.systemLanguage); }
 	}
 
-	public void SetStageVisited(string stageName) { }
+	/// <summary>
+	/// Remembers in the prefs that the stage was visited at least once.
+	/// </summary>
+	public void SetStageVisited(string stageName)
+	{
+		PlayerPrefs.SetInt("StageVisited_" + stageName, 1);
+		PlayerPrefs.Save();
+	}
 }

@@ -152,7 +152,9 @@ public class StageMap : Stage
 
 		m_blockInput = true;
 			
-		StartCoroutine(InputBlockTimeout(requestedDelay));
+		// Runs on the GameManager, which is never switched off, so the block also ends when the
+		// map is switched off during a stage trip.
+		GameManager.GetInstance.StartCoroutine(InputBlockTimeout(requestedDelay));
 		
 		return true;
 	}
@@ -161,7 +163,6 @@ public class StageMap : Stage
 	{
 		yield return new WaitForSeconds(requestedDelay);
 		
-		// Stopping or disabling this object cancels the coroutine and leaves input blocked.
 		m_blockInput = false;
 	}
 }

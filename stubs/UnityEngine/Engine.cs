@@ -108,11 +108,25 @@ namespace UnityEngine
             s_deferDepth++;
             int start = s_deferredWake.Count;
             try { build(); }
+            catch (Exception e) { Debug.LogException(e); }
             finally { s_deferDepth--; }
             WakeDeferred(start);
         }
 
         public static void Effect(string text) { Emit("Effect", text); }
+
+        // A scene object by name, active or not (the host's lookup; scripts use GameObject.Find).
+        public static GameObject FindGameObject(string name)
+        {
+            GameObject inactive = null;
+            foreach (GameObject go in SceneGameObjects())
+            {
+                if (go.name != name) continue;
+                if (go.activeInHierarchy) return go;
+                if (inactive == null) inactive = go;
+            }
+            return inactive;
+        }
 
         public static void Step()
         {

@@ -339,6 +339,7 @@ namespace UnityEngine
             if (state.speed >= 0f ? state.time >= state.length : state.time <= 0f)
                 state.time = state.speed >= 0f ? 0f : state.length;
             state.enabled = true;
+            Engine.Effect("animation play " + animation + " on " + gameObject.name);
             return true;
         }
 
