@@ -66,7 +66,7 @@ public static class Program
 			case "touch": Host.Pinch(new Vector2(F(c[1]), F(c[2])), new Vector2(F(c[3]), F(c[4])), new Vector2(F(c[5]), F(c[6])), new Vector2(F(c[7]), F(c[8]))); break;
 			case "key": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), c[1], true)); break;
 			case "send": Send(c[1], c[2], c.Length > 3 ? string.Join(" ", c, 3, c.Length - 3) : null); break;
-			case "inspect": Console.WriteLine(Inspect(c[1])); break;
+			case "inspect": Console.WriteLine(Inspect(string.Join(" ", c, 1, c.Length - 1))); break;
 			case "gui":
 				foreach (string g in GUI.LastFrame) Console.WriteLine("  " + g);
 				break;

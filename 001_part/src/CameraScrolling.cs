@@ -33,6 +33,13 @@ public class CameraScrolling : MonoBehaviour
 		m_baseZ = transform.position.z;
 	}
 
+	void Start()
+	{
+		// the borders start hidden
+		if (HasVisualizer())
+			m_visualizer.AutoFadeOut();
+	}
+
 	public void InputPressed()
 	{
 		m_pressed = true;
@@ -62,8 +69,9 @@ public class CameraScrolling : MonoBehaviour
 		transform.position = pos;
 		if (Time.deltaTime > 0.0f)
 			m_velocity = new Vector2(moveX, moveY) / Time.deltaTime;
+		// The visualizer takes the drag in the camera's direction.
 		if (HasVisualizer() && IsOutside(pos))
-			m_visualizer.UpdateDrag(dX, dY);
+			m_visualizer.UpdateDrag(-dX, -dY);
 	}
 
 	public void InputPinch(float delta)
@@ -95,7 +103,9 @@ public class CameraScrolling : MonoBehaviour
 			pos.y = SpringBack(pos.y + m_velocity.y * Time.deltaTime, m_minY, m_maxY, ref m_velocity.y);
 			transform.position = pos;
 		}
-		if (HasVisualizer())
+		// While the finger holds the camera the borders show its overshoot; after the release
+		// AutoFadeOut takes them away.
+		else if (HasVisualizer())
 		{
 			m_visualizer.UpdateBorder(Overshoot(m_minX - pos.x), Overshoot(pos.x - m_maxX),
 			                          Overshoot(pos.y - m_maxY), Overshoot(m_minY - pos.y));

@@ -29,7 +29,7 @@ public class ChangeHeadingBasedOnPage : MonoBehaviour
 		{
 			return;
 		}
-		string newContent = m_keysForPages[pageIndex];
+		string newContent = LocaStringProvider.GetLocalizedString(m_keysForPages[pageIndex]);
 		// All fields hold the same text, so the first one stands for the current heading.
 		if ( newContent != m_textFields[0].text )
 		{

@@ -88,6 +88,7 @@ public class SetRenderQueue : MonoBehaviour
                 DepthSortedMaterial newMat = new DepthSortedMaterial();
 				newMat.queue = m_renderQueue;
 				newMat.transparent = m_isTransparent;
+				newMat.gui = m_isGUI;
 
 				newMat.sharedMat = this.renderer.sharedMaterial;
 				// Queue is derived from the base minus ten per enum step, so later entries draw
@@ -121,9 +122,7 @@ public class SetRenderQueue : MonoBehaviour
 		if(dds.transparent != m_isTransparent) {
 			return false;
 		}
-		// Equals on a Unity object compares references, so only the very same shared material
-		// instance matches; the shader, texture and color checks below then always agree.
-		if(!dds.sharedMat.Equals(m)) {
+		if(dds.gui != m_isGUI) {
 			return false;
 		}
 		if(dds.sharedMat.shader != m.shader) {

@@ -3,8 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// Static front for the game's sounds: one persistent "SoundManager" object plays the short clips,
-/// the registered MusicControler plays the music. Sounds play at their volume times
-/// GlobalAudioVolume and not at all while GlobalAudioState is off.
+/// the registered MusicControler plays the music. Nothing plays while GlobalAudioState is off.
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
@@ -29,7 +28,8 @@ public class SoundManager : MonoBehaviour
 	private IEnumerator m_volumeFade;
 
 	/// <summary>
-	/// The fade level (0..1) of all sounds but the music; 0 while the global audio is off.
+	/// The fade level (0..1) of the ambient loops (AtmoAudioBlender); 0 while the global audio is off,
+	/// as those loops have no check of their own.
 	/// </summary>
 	public static float GlobalAudioVolume { get { return GlobalAudioState ? s_globalVolume : 0f; } }
 
@@ -129,12 +129,13 @@ public class SoundManager : MonoBehaviour
 		return (AudioClip)Resources.Load("Sounds/" + name, typeof(AudioClip));
 	}
 
+	// One-shots ignore the fade level: the camera sounds are played while it is still 0.
 	private static void Play(AudioClip clip, float volume)
 	{
 		if (clip == null || !GlobalAudioState)
 			return;
 		Initialize();
-		s_instance.m_source.PlayOneShot(clip, volume * GlobalAudioVolume);
+		s_instance.m_source.PlayOneShot(clip, volume);
 	}
 
 	private static void PlayDelayed(AudioClip clip, float delay)

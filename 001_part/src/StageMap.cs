@@ -125,6 +125,8 @@ public class StageMap : Stage
 	// Use this for initialization
 	void Start ()
 	{
+		// This Start hides Stage's, which would call OnStart (the sound buttons' first update).
+		OnStart();
         // Throws if the button was neither assigned nor found by IntroSequence before Start.
         m_impressButton.SetActive(true);
 	}

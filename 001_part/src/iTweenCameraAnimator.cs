@@ -52,7 +52,9 @@ public class iTweenCameraAnimator : MonoBehaviour
 	{
 		Vector3[] path = FindPath(pathName);
 		Camera cam = Camera.main;
-		if (path == null || cam == null)
+		// While the blender is off (the stage swap) the camera stays where the menu left it, so
+		// CameraMenuPosition stores that pose.
+		if (path == null || cam == null || (m_blender != null && !m_blender.enabled))
 			return;
 		cam.transform.position = path[0];
 		Vector3[] lookAt = FindPath(lookAtPathName);
@@ -92,17 +94,22 @@ public class iTweenCameraAnimator : MonoBehaviour
 			return;
 		Vector3[] lookAt = FindPath(lookAtPathName);
 
-		// A given start or end point replaces x and y of the first or last node; the look-at node
-		// moves along, so the view keeps its direction.
+		// Start, end and the path part count along the move, so reversed the start is the last
+		// node. A given start or end point replaces x and y of that node; the look-at node moves
+		// along, so the view keeps its direction.
 		if (startPoint != Vector3.zero)
-			MoveEndNode(path, lookAt, true, startPoint);
+			MoveEndNode(path, lookAt, !reverse, startPoint);
+		// The shortest way runs straight from the start point itself (pinch included, so the
+		// caller gives no start pinch offset then).
+		if (onShortestPath && startPoint != Vector3.zero)
+			path[reverse ? path.Length - 1 : 0] = startPoint;
 		if (endPoint != Vector3.zero)
-			MoveEndNode(path, lookAt, false, endPoint);
+			MoveEndNode(path, lookAt, reverse, endPoint);
 
 		m_path = path;
 		m_lookAtPath = lookAt;
-		m_fromPercent = reverse ? pathEnd : pathStart;
-		m_toPercent = reverse ? pathStart : pathEnd;
+		m_fromPercent = reverse ? 1.0f - pathStart : pathStart;
+		m_toPercent = reverse ? 1.0f - pathEnd : pathEnd;
 		m_straight = onShortestPath;
 		m_speedCurve = speedCurve;
 		m_pinchOffsetStart = pinchOffsetStart;

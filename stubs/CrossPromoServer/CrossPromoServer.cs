@@ -24,63 +24,41 @@ public class CrossPromoServer
 		string file = Path.Combine(Path.GetDirectoryName(typeof(CrossPromoServer).Assembly.Location), "behaviour.json");
 		m_documents = JsonNode.Parse(File.ReadAllText(file)).AsObject();
 
-		// A free port is asked of the system; another process may take it before the bind, so retry.
-		for (int attempt = 0; m_listener == null; attempt++) {
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			HttpListener listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			try {
-				listener.Start();
-			} catch (HttpListenerException) {
-				listener.Close();
-				if (attempt >= 4) {
-					throw;
-				}
-				continue;
-			}
-			m_listener = listener;
-			Port = port;
-		}
+		// HttpListener cannot choose a port itself, so a free one is asked of the system first.
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		m_listener = new HttpListener();
+		m_listener.Prefixes.Add("http://" + Address + "/");
+		m_listener.Start();
 
-		Thread thread = new Thread(Serve);
+		HttpListener listener = m_listener;
+		Thread thread = new Thread(delegate () { Serve(listener); });
 		thread.IsBackground = true;
-		thread.Start(m_listener);
+		thread.Start();
 	}
 
 	public void Stop()
 	{
-		if (m_listener != null) {
-			m_listener.Close();
-			m_listener = null;
-		}
+		m_listener.Close();
 	}
 
-	private void Serve(object state)
+	private void Serve(HttpListener listener)
 	{
-		HttpListener listener = (HttpListener)state;
-		while (true) {
-			HttpListenerContext context;
+		while (listener.IsListening) {
 			try {
-				context = listener.GetContext();
-			} catch (Exception) {
-				return; // stopped
-			}
-			HttpListenerRequest request = context.Request;
-			string body = null;
-			if (request.HttpMethod == "GET" && request.Url.AbsolutePath == "/services/clientbehaviour/clientbehaviour_v1.json") {
-				body = BuildBehaviour(request.QueryString["app"], request.QueryString["language"], request.QueryString["country"]);
-			}
-			context.Response.StatusCode = body != null ? 200 : 404;
-			byte[] bytes = Encoding.UTF8.GetBytes(body != null ? body : "not found");
-			context.Response.ContentType = body != null ? "application/json" : "text/plain";
-			try {
+				HttpListenerContext context = listener.GetContext();
+				string body = null;
+				if (context.Request.Url.AbsolutePath == "/services/clientbehaviour/clientbehaviour_v1.json") {
+					body = BuildBehaviour(context.Request.QueryString["app"], context.Request.QueryString["language"], context.Request.QueryString["country"]);
+				}
+				byte[] bytes = Encoding.UTF8.GetBytes(body != null ? body : "not found");
+				context.Response.StatusCode = body != null ? 200 : 404;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				context.Response.Close();
 			} catch (Exception) {
-				// the client went away
+				// stopped, or the client went away
 			}
 		}
 	}
@@ -90,29 +68,23 @@ public class CrossPromoServer
 	// go out as the popup's userSegmentation rules.
 	private string BuildBehaviour(string app, string language, string country)
 	{
-		JsonNode document = m_documents[app ?? string.Empty];
+		JsonNode document = m_documents[app != null ? app : "default"];
 		if (document == null) {
 			document = m_documents["default"];
 		}
 		JsonObject answer = document.DeepClone().AsObject();
-		JsonArray segments = answer["popupSegments"] as JsonArray;
+		JsonArray segments = (JsonArray)answer["popupSegments"];
 		answer.Remove("popupSegments");
 
-		JsonObject popups = null;
-		if (segments != null) {
-			foreach (JsonNode segment in segments) {
-				if (Lists(segment["languages"], language) && Lists(segment["countries"], country)) {
-					popups = segment["popups"].DeepClone().AsObject();
-					JsonObject rules = popups["userSegmentation"].AsObject();
-					rules["languages"] = segment["languages"].DeepClone();
-					rules["countries"] = segment["countries"].DeepClone();
-					break;
-				}
+		JsonObject popups = new JsonObject();
+		popups["enabled"] = false;
+		foreach (JsonNode segment in segments) {
+			if (Lists(segment["languages"], language) && Lists(segment["countries"], country)) {
+				popups = segment["popups"].DeepClone().AsObject();
+				popups["userSegmentation"]["languages"] = segment["languages"].DeepClone();
+				popups["userSegmentation"]["countries"] = segment["countries"].DeepClone();
+				break;
 			}
-		}
-		if (popups == null) {
-			popups = new JsonObject();
-			popups["enabled"] = false;
 		}
 		answer["popups"] = popups;
 		return answer.ToJsonString();
@@ -120,12 +92,8 @@ public class CrossPromoServer
 
 	private static bool Lists(JsonNode list, string value)
 	{
-		JsonArray array = list as JsonArray;
-		if (array == null || value == null) {
-			return false;
-		}
-		foreach (JsonNode item in array) {
-			if (item != null && (string)item == value) {
+		foreach (JsonNode item in (JsonArray)list) {
+			if ((string)item == value) {
 				return true;
 			}
 		}

@@ -15,7 +15,8 @@ namespace UnityEngine
         private Vector3 m_localScale = Vector3.one;
 
         public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
-        public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
+        // As in Unity, a rotation is kept normalized (a zero quaternion becomes identity).
+        public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value.normalized; } }
         public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
 
         public Vector3 position
@@ -27,7 +28,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
-            set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
+            set { m_localRotation = (m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value).normalized; }
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }

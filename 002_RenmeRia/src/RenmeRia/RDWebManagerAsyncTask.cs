@@ -44,31 +44,19 @@ namespace RenmeRia
 
 		private IEnumerator DownloadClientBehaviour()
 		{
-			string url = RDWebManager.GetURL("/services/clientbehaviour/clientbehaviour_v1.json", RDWebManager.AppID, string.Empty);
-			WWW www = new WWW(url);
+			WWW www = new WWW(RDWebManager.GetURL("/services/clientbehaviour/clientbehaviour_v1.json", RDWebManager.AppID, string.Empty));
 			yield return www;
 			if (!string.IsNullOrEmpty(www.error)) {
 				RDDataManager.Log("RDWebManagerAsyncTask: client behaviour download failed: " + www.error);
 				yield break;
 			}
 
-			JsonDocument doc;
-			try {
-				doc = JsonDocument.Parse(www.text);
-			} catch (JsonException e) {
-				RDDataManager.Log("RDWebManagerAsyncTask: client behaviour is no JSON: " + e.Message);
-				yield break;
-			}
-
 			string lastNewsUpdateDate = null;
-			using (doc) {
-				JsonElement root = doc.RootElement;
-				if (root.ValueKind == JsonValueKind.Object) {
-					StoreLeaves(root, new List<string>());
-					JsonElement news, date;
-					if (root.TryGetProperty("news", out news) && news.ValueKind == JsonValueKind.Object && news.TryGetProperty("lastNewsUpdateDate", out date)) {
-						lastNewsUpdateDate = date.ToString();
-					}
+			using (JsonDocument doc = JsonDocument.Parse(www.text)) {
+				StoreLeaves(doc.RootElement, new List<string>());
+				JsonElement news, date;
+				if (doc.RootElement.TryGetProperty("news", out news) && news.TryGetProperty("lastNewsUpdateDate", out date)) {
+					lastNewsUpdateDate = date.ToString();
 				}
 			}
 			PlayerPrefs.Save();
