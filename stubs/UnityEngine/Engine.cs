@@ -526,24 +526,18 @@ namespace UnityEngine
 
         internal static void SendMessage(GameObject go, string name, object value, bool withArg, SendMessageOptions options)
         {
-            bool received = false;
-            foreach (Component c in go.m_components.ToArray())
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb == null || mb.m_destroyed) continue;
-                MethodInfo m = FindMethod(mb.GetType(), name, withArg);
-                if (m == null) continue;
-                received = true;
-                CallMethod(mb, m, value);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + name + " has no receiver!", go);
+            Deliver(new List<Component>(go.m_components), go, "SendMessage ", name, value, withArg, options);
         }
 
         internal static void BroadcastMessage(GameObject go, string name, object value, bool withArg, SendMessageOptions options)
         {
             List<Component> comps = new List<Component>();
             CollectActive(go, comps);
+            Deliver(comps, go, "BroadcastMessage ", name, value, withArg, options);
+        }
+
+        private static void Deliver(List<Component> comps, GameObject go, string kind, string name, object value, bool withArg, SendMessageOptions options)
+        {
             bool received = false;
             foreach (Component c in comps)
             {
@@ -555,7 +549,7 @@ namespace UnityEngine
                 CallMethod(mb, m, value);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + name + " has no receiver!", go);
+                Debug.LogError(kind + name + " has no receiver!", go);
         }
 
         private static void CollectActive(GameObject go, List<Component> list)
