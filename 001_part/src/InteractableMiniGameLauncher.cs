@@ -29,10 +29,4 @@ public class InteractableMiniGameLauncher : Interactable
 		MiniGameManager.StartMiniGame(m_targetGame.m_minigameID);
 		base.InteractablePlay(param, traceDepth);
 	}
-
-	private void SetShown(bool shown)
-	{
-		foreach (Renderer r in GetComponentsInChildren<Renderer>(true)) r.enabled = shown;
-		foreach (Collider c in GetComponentsInChildren<Collider>(true)) c.enabled = shown;
-	}
 }

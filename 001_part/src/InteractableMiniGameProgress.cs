@@ -32,10 +32,4 @@ public class InteractableMiniGameProgress : Interactable
 		m_found = false;
 		SetShown(true);
 	}
-
-	private void SetShown(bool shown)
-	{
-		foreach (Renderer r in GetComponentsInChildren<Renderer>(true)) r.enabled = shown;
-		foreach (Collider c in GetComponentsInChildren<Collider>(true)) c.enabled = shown;
-	}
 }

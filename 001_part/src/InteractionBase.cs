@@ -54,6 +54,13 @@ public abstract class InteractionBase : MonoBehaviour
 		if (NotifyWhenOffscreen) OffScreen();
 	}
 
+	// Shows or hides this object's tree: every renderer and collider in it (launch icons, hidden objects).
+	protected void SetShown(bool shown)
+	{
+		foreach (Renderer r in GetComponentsInChildren<Renderer>(true)) r.enabled = shown;
+		foreach (Collider c in GetComponentsInChildren<Collider>(true)) c.enabled = shown;
+	}
+
 	public virtual void OnScreen()
 	{
 		if (m_enableDebugLog) Debug.Log(Helper.GetDebugFrame() + "OnScreen -> " + name + " / " + m_name, this);
