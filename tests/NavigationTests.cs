@@ -102,6 +102,9 @@ public class NavigationTests
 		Assert.IsType<StageMap>(Gm.GetCurrentStage);
 		Assert.True(InputManager.GetInstance().m_inputEnabled);
 		Near(new Vector3(0f, 0f, -10f), Cam, 0.01f);   // back along the menu's path to its start
+		Program.Run(new[] { "drag", "500", "300", "700", "300" });
+		Engine.RunSeconds(1f);
+		Near(new Vector3(0f, 0f, -10f), Cam, 0.01f);   // the path holds the camera; a drag does not scroll it
 		Assert.False(visual.activeSelf);
 		Assert.Equal(menu.transform, TestGame.Find<Transition>("Transition").transform.parent);
 		Assert.True(Vector3.Distance(s_flagHome, Engine.FindGameObject("Flag").transform.localPosition) > 0.001f);

@@ -17,7 +17,10 @@ public class BlendCameraAnimation : MonoBehaviour
 		m_blendNextMove = false;
 		CameraScrolling cs = GetScrolling();
 		if (cs != null)
+		{
 			cs.enabled = false;
+			cs.m_heldByPath = true;
+		}
 	}
 
 	public void SetDynamic()
@@ -30,7 +33,10 @@ public class BlendCameraAnimation : MonoBehaviour
 		// Whether the scroller runs is up to InputManager; it only takes over the current pose.
 		CameraScrolling cs = GetScrolling();
 		if (cs != null)
+		{
+			cs.m_heldByPath = false;
 			cs.ResetDynamicParameters(false);
+		}
 	}
 
 	/// <summary>

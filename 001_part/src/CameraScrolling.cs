@@ -26,6 +26,9 @@ public class CameraScrolling : MonoBehaviour
 	private bool m_pressed;
 	private float m_pinchOffset;
 	private float m_baseZ;
+	// Set in path mode (BlendCameraAnimation): the path animator moves the camera, even if
+	// scrolling is switched on meanwhile.
+	internal bool m_heldByPath;
 
 	void Awake()
 	{
@@ -58,7 +61,7 @@ public class CameraScrolling : MonoBehaviour
 	public void InputDrag(float dX, float dY)
 	{
 		// InputManager passes drags and pinches also while scrolling is off (menu, overview).
-		if (!enabled)
+		if (!enabled || m_heldByPath)
 			return;
 		// The camera moves against the finger, so the picture follows it.
 		Vector3 pos = transform.position;
@@ -76,7 +79,7 @@ public class CameraScrolling : MonoBehaviour
 
 	public void InputPinch(float delta)
 	{
-		if (!enabled)
+		if (!enabled || m_heldByPath)
 			return;
 		m_pinchOffset = Mathf.Clamp(m_pinchOffset + delta * m_pinchSpeed, m_minPinchOffset, m_maxPinchOffset);
 		Vector3 pos = transform.position;
@@ -96,6 +99,8 @@ public class CameraScrolling : MonoBehaviour
 
 	public void UpdateCameraPosition()
 	{
+		if (m_heldByPath)
+			return;
 		Vector3 pos = transform.position;
 		if (!m_pressed)
 		{
