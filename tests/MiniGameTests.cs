@@ -284,6 +284,10 @@ public class MiniGameTests
 		Assert.True(TestGame.Logged("SetExportData: 0 MiniGame placeholder added!"));
 		MiniGameManager.Editor_ResetAfterExport();
 		Assert.Equal(3, MiniGameManager.Editor_GetMiniGames().Count);
+		MiniGame unlisted = Prop<HiddenObjectsGame>("4");
+		unlisted.m_miniGameID = "z";
+		MiniGameManager.Editor_UpdateAllMiniGamesList();   // the scene's minigames, this one too
+		Assert.Same(unlisted, MiniGameManager.Editor_GetMiniGames()[3]);
 	}
 
 	[Fact]

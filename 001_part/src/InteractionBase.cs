@@ -8,10 +8,11 @@ public abstract class InteractionBase : MonoBehaviour
 	public Interactable[] m_OnlyWhenReady;
 
 	private int m_useCount = 0;
+	private bool m_onScreen = true;
 
 	/// <summary>
-	/// Only interactions that return true get OnScreen/OffScreen when their renderer becomes
-	/// visible or invisible.
+	/// Only interactions that return true get OnScreen/OffScreen when their renderer's bounds
+	/// come into or leave the main camera's view.
 	/// </summary>
 	public virtual bool NotifyWhenOffscreen { get { return false; } }
 
@@ -44,14 +45,18 @@ public abstract class InteractionBase : MonoBehaviour
 		}
 	}
 
-	void OnBecameVisible()
+	void LateUpdate()
 	{
-		if (NotifyWhenOffscreen) OnScreen();
-	}
-
-	void OnBecameInvisible()
-	{
-		if (NotifyWhenOffscreen) OffScreen();
+		// Tested by bounds, not by visibility messages: a renderer switched off in OffScreen is never visible again.
+		Renderer r = GetComponent<Renderer>();
+		if (!NotifyWhenOffscreen || r == null || Camera.main == null)
+			return;
+		bool onScreen = GeometryUtility.TestPlanesAABB(GeometryUtility.CalculateFrustumPlanes(Camera.main), r.bounds);
+		if (onScreen == m_onScreen)
+			return;
+		m_onScreen = onScreen;
+		if (onScreen) OnScreen();
+		else OffScreen();
 	}
 
 	// Shows or hides this object's tree: every renderer and collider in it (launch icons, hidden objects).

@@ -149,7 +149,6 @@ namespace UnityEngine
             }
             foreach (Component c in s_components.ToArray())
                 if (!c.m_destroyed && c.m_gameObject.activeInHierarchy) c.EngineTick();
-            UpdateVisibility();
 
             GUI.BeginFrame();
             foreach (Component c in s_components.ToArray())
@@ -207,7 +206,7 @@ namespace UnityEngine
                 foreach (Component c in go.m_components)
                     if (!c.m_destroyed && type.IsInstanceOfType(c)) result.Add(c);
             }
-            return result.ToArray();
+            return Typed(result, type);
         }
 
         internal static Object[] FindAllObjects(Type type)
@@ -219,7 +218,15 @@ namespace UnityEngine
                 Object o;
                 if (w.TryGetTarget(out o) && type.IsInstanceOfType(o)) result.Add(o);
             }
-            return result.ToArray();
+            return Typed(result, type);
+        }
+
+        // An array of the asked type, as Unity returns it, so callers can cast it.
+        private static Object[] Typed(List<Object> found, Type type)
+        {
+            Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(result);
+            return result;
         }
 
         internal static IEnumerable<T> AllComponents<T>() where T : Component
@@ -639,24 +646,6 @@ namespace UnityEngine
                 if (routine != null && c.m_routine != routine) continue;
                 if (which != null && c != which) continue;
                 c.m_done = true;
-            }
-        }
-
-        // ---------------- visibility ----------------
-        private static void UpdateVisibility()
-        {
-            List<Camera> cams = new List<Camera>();
-            foreach (Camera cam in AllComponents<Camera>())
-                if (cam.enabled && cam.gameObject.activeInHierarchy) cams.Add(cam);
-            foreach (Renderer r in AllComponents<Renderer>())
-            {
-                bool visible = false;
-                if (r.gameObject.activeInHierarchy)
-                    foreach (Camera cam in cams)
-                        if (cam.Sees(r.bounds)) { visible = true; break; }
-                if (visible == r.m_visible) continue;
-                r.m_visible = visible;
-                SendMessage(r.gameObject, visible ? "OnBecameVisible" : "OnBecameInvisible", null, false, SendMessageOptions.DontRequireReceiver);
             }
         }
 

@@ -721,6 +721,21 @@ namespace UnityEngine
         public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
     }
 
+    public struct Plane
+    {
+        private Vector3 m_Normal;
+        private float m_Distance;
+
+        public Plane(Vector3 a, Vector3 b, Vector3 c)
+        {
+            m_Normal = Vector3.Cross(b - a, c - a).normalized;
+            m_Distance = -Vector3.Dot(m_Normal, a);
+        }
+
+        public Vector3 normal { get => m_Normal; }
+        public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
+    }
+
     public struct Ray
     {
         private Vector3 m_Origin;

@@ -89,13 +89,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object[] FindObjectsOfType(Type type) { return Engine.FindSceneObjects(type); }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            Object[] all = Engine.FindSceneObjects(typeof(T));
-            T[] result = new T[all.Length];
-            for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
-            return result;
-        }
+        public static T[] FindObjectsOfType<T>() where T : Object { return (T[])Engine.FindSceneObjects(typeof(T)); }
 
         public static Object[] FindSceneObjectsOfType(Type type) { return Engine.FindSceneObjects(type); }
         public static Object[] FindObjectsOfTypeIncludingAssets(Type type) { return Engine.FindAllObjects(type); }

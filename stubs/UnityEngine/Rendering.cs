@@ -100,22 +100,41 @@ namespace UnityEngine
         }
 
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
+    }
 
-        // Whether any part of the box lies inside this camera's view volume.
-        internal bool Sees(Bounds b)
+    // The camera's view volume as six planes facing inwards, and a box test against them.
+    public static class GeometryUtility
+    {
+        // left, right, bottom, top, near, far: three corners of each, by corner index (x | y << 1 | far << 2)
+        private static readonly int[] s_faces = { 0, 2, 4, 1, 3, 5, 0, 1, 4, 2, 3, 6, 0, 1, 2, 4, 5, 6 };
+
+        public static Plane[] CalculateFrustumPlanes(Camera camera)
         {
-            float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
-            bool anyInFront = false;
+            Vector3[] c = new Vector3[8];
             for (int i = 0; i < 8; i++)
+                c[i] = camera.ViewportToWorldPoint(new Vector3(i & 1, (i >> 1) & 1, (i & 4) == 0 ? camera.nearClipPlane : camera.farClipPlane));
+            Vector3 inside = (c[0] + c[7]) * 0.5f;
+            Plane[] planes = new Plane[6];
+            for (int i = 0; i < 6; i++)
             {
-                Vector3 corner = new Vector3((i & 1) == 0 ? b.min.x : b.max.x, (i & 2) == 0 ? b.min.y : b.max.y, (i & 4) == 0 ? b.min.z : b.max.z);
-                Vector3 v = WorldToViewportPoint(corner);
-                if (v.z < nearClipPlane || v.z > farClipPlane) continue;
-                anyInFront = true;
-                minX = Mathf.Min(minX, v.x); maxX = Mathf.Max(maxX, v.x);
-                minY = Mathf.Min(minY, v.y); maxY = Mathf.Max(maxY, v.y);
+                Vector3 a = c[s_faces[i * 3]], b = c[s_faces[i * 3 + 1]], d = c[s_faces[i * 3 + 2]];
+                planes[i] = new Plane(a, b, d);
+                if (planes[i].GetDistanceToPoint(inside) < 0f) planes[i] = new Plane(a, d, b);
             }
-            return anyInFront && maxX >= 0f && minX <= 1f && maxY >= 0f && minY <= 1f;
+            return planes;
+        }
+
+        // True unless the box lies wholly behind one of the planes.
+        public static bool TestPlanesAABB(Plane[] planes, Bounds bounds)
+        {
+            Vector3 e = bounds.extents;
+            foreach (Plane p in planes)
+            {
+                Vector3 n = p.normal;
+                float reach = e.x * Mathf.Abs(n.x) + e.y * Mathf.Abs(n.y) + e.z * Mathf.Abs(n.z);
+                if (p.GetDistanceToPoint(bounds.center) < -reach) return false;
+            }
+            return true;
         }
     }
 
@@ -124,7 +143,6 @@ namespace UnityEngine
         private bool m_enabled = true;
         private Material m_sharedMaterial;
         private bool m_instanced;
-        internal bool m_visible;
         public string sortingLayerName = "Default";
         public int sortingOrder;
         public int sortingLayerID;
@@ -132,7 +150,6 @@ namespace UnityEngine
         public bool receiveShadows = true;
 
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-        public bool isVisible { get { return m_visible; } }
 
         public Material sharedMaterial
         {
@@ -164,7 +181,7 @@ namespace UnityEngine
 
         public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
 
-        internal override void OnCloned() { m_instanced = false; m_visible = false; }
+        internal override void OnCloned() { m_instanced = false; }
 
         protected virtual Bounds LocalBounds()
         {
