@@ -47,8 +47,8 @@ public class LocalizationSoundTests
 		Assert.True(TestGame.Logged("Unknown localization key: promo_heading."));
 
 		LocaCSVParser parser = new GameObject("Table").AddComponent<LocaCSVParser>();
-		Scenes.Set(parser, "CSVFile", new TextAsset("KEY\tPortuguese\n\tpt\ntitle\tO Castelinho\n"));
-		Assert.Equal("O Castelinho", parser.GetLocalizedDictionary(LocaLanguageLong.Portuguese_Brasil)["title"]);
+		Scenes.Set(parser, "CSVFile", new TextAsset("KEY\tPortuguese\n\tpt\ntitle\tTítulo do jogo\n"));
+		Assert.Equal("Título do jogo", parser.GetLocalizedDictionary(LocaLanguageLong.Portuguese_Brasil)["title"]);
 		Assert.Empty(parser.GetLocalizedDictionary(LocaLanguageLong.Spanish_Spain));
 		Assert.True(TestGame.Logged("Language not found: Spanish_Spain (es_ES)"));
 	}
@@ -59,15 +59,15 @@ public class LocalizationSoundTests
 		Boot(SystemLanguage.German);
 		LocaStringProvider.SetLanguage(LocaLanguageLong.English);
 		Assert.True(TestGame.Logged("Change from German to English"));
-		Assert.Equal("The Little Castle", Loca("title"));
+		Assert.Equal("Game title", Loca("title"));
 		// German is the device language, so this changes nothing.
 		LocaStringProvider.SetLanguage(LocaLanguageLong.German);
-		Assert.Equal("The Little Castle", Loca("title"));
+		Assert.Equal("Game title", Loca("title"));
 
 		string all = LocaStringProvider.GetAllLocalizedStringsCombined(LocaLanguageLong.German);
-		Assert.StartsWith("Die kleine BurgLos geht's!ImpressumFür Eltern:\\nBitte nach links wischen", all);
+		Assert.StartsWith("SpieltitelLos geht's!ImpressumFür Eltern:\\nBitte nach links wischen", all);
 		Assert.EndsWith("Dank an unsere kleinen Tester", all);
-		Assert.Equal("Die kleine Burg", Loca("title"));
+		Assert.Equal("Spieltitel", Loca("title"));
 	}
 
 	[Fact]

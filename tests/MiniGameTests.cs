@@ -65,6 +65,8 @@ public class MiniGameTests
 
 		InStage(Engine.PlayerPrefsPath);
 		Assert.False(IconShown());
+		Assert.False(Engine.FindGameObject("MiniGamesOn").activeSelf);
+		Assert.True(Engine.FindGameObject("MiniGamesOff").activeSelf);
 		Cmd("send MiniGameManager OnMiniGameOnButton");
 		Assert.True(IconShown());
 	}
@@ -97,6 +99,8 @@ public class MiniGameTests
 		GameObject[] slots = MiniGameManager.GUIGroup.m_iconSlots;
 		Assert.Equal(3, slots.Length);
 		Assert.Equal(new Vector3(0f, -4f, 0f), TestGame.Find<Transform>("MiniGameBanner").localPosition);
+		new GameObject("Stray").AddComponent<InteractableMiniGameProgress>().InteractablePlay(0, 0);   // belongs to no game
+		Assert.True(TestGame.Logged("Invalid MiniGameProgress triggered"));
 		Tap(game.m_hiddenObjects[0].transform.position);
 		Tap(game.m_hiddenObjects[1].transform.position);
 		Assert.Equal(new[] { 2, 2, 1 }, new[] { slots[0].transform.childCount, slots[1].transform.childCount, slots[2].transform.childCount });

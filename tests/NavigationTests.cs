@@ -52,6 +52,7 @@ public class NavigationTests
 		Engine.RunSeconds(1f);
 		Send("Menu", "GotoStage");   // refused while the first runs
 		Assert.True(visual.activeSelf);
+		Assert.Equal(0.5f, visual.GetComponent<Renderer>().material.color.a, 1);   // halfway into its 2 s fade
 
 		StepUntil(() => !menu.activeSelf);
 		Assert.True(menu != null);   // off, kept

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A hidden object of a minigame: played (found) once, it reports its progress event to the
-/// running game and hides until the next game start.
+/// A hidden object of a minigame: played (found) once, it reports its progress event under the id of
+/// the minigame above it to the running game and hides until the next game start.
 /// </summary>
 public class InteractableMiniGameProgress : Interactable
 {
@@ -21,7 +21,7 @@ public class InteractableMiniGameProgress : Interactable
 
 		m_found = true;
 		MiniGame owner = GetComponentInParent<MiniGame>();
-		current.TriggerEvent(owner != null ? owner.m_miniGameID : current.m_miniGameID, m_progressIndex, m_iconIndex);
+		current.TriggerEvent(owner != null ? owner.m_miniGameID : null, m_progressIndex, m_iconIndex);
 		SetShown(false);
 		base.InteractablePlay(param, traceDepth);
 	}

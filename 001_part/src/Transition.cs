@@ -20,7 +20,6 @@ public class Transition : MonoBehaviour
 	private AnimationState m_leaveAnimState;
 	private Transform m_menuParent;
 	private float m_alpha;
-	private float m_progress;
 
 	private Vector3 m_storedPosition;
 	private Quaternion m_storedRotation;
@@ -105,17 +104,30 @@ public class Transition : MonoBehaviour
 		while (time < target.y)
 		{
 			time += Time.deltaTime;
-			m_alpha = Mathf.Lerp(start, target.x, time / target.y);
+			SetAlpha(Mathf.Lerp(start, target.x, time / target.y));
 			yield return null;
 		}
-		m_alpha = target.x;
+		SetAlpha(target.x);
 		if (m_alpha == 0f && m_visual != null)
 			m_visual.SetActive(false);
 	}
 
+	// The visual shows the fade in its renderers' material colour alpha.
+	private void SetAlpha(float alpha)
+	{
+		m_alpha = alpha;
+		if (m_visual == null)
+			return;
+		foreach (Renderer r in m_visual.GetComponentsInChildren<Renderer>(true))
+		{
+			Color c = r.material.color;
+			c.a = alpha;
+			r.material.color = c;
+		}
+	}
+
 	public void SetProgress(float progress, bool updateAnimation)
 	{
-		m_progress = progress;
 		if (updateAnimation && m_enterAnimState != null)
 		{
 			m_enterAnimState.normalizedTime = progress;
@@ -137,7 +149,6 @@ public class Transition : MonoBehaviour
 	{
 		StopCoroutine("Fade");
 		m_alpha = 0f;
-		m_progress = 0f;
 		if (m_visual != null)
 			m_visual.SetActive(false);
 		if (m_animation != null)
