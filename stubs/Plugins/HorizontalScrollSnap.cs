@@ -23,7 +23,6 @@ namespace UnityEngine.UI.Extensions
 		public int CurrentScreen() { return m_currentPage; }
 		public void GotoFirstScreen() { SetPage(0); }
 		public void NextScreen() { SetPage(m_currentPage + 1); }
-		public void PreviousScreen() { SetPage(m_currentPage - 1); }
 
 		// A press and release that moved more than 10% of the screen width turns the page.
 		void Update()

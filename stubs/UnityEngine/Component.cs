@@ -18,19 +18,11 @@ namespace UnityEngine
             set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; }
         }
 
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-        public bool CompareTag(string t) { return m_gameObject.tag == t; }
-
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-        public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
         public T[] GetComponents<T>() where T : Component { return m_gameObject.GetComponents<T>(); }
         public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
         public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
-        public Component[] GetComponentsInChildren(Type type) { return m_gameObject.GetComponentsInChildren(type); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_gameObject.GetComponentsInChildren(type, includeInactive); }
-        public T[] GetComponentsInChildren<T>() where T : Component { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public Component GetComponentInParent(Type type) { return m_gameObject.GetComponentInParent(type); }
         public T GetComponentInParent<T>() where T : Component { return m_gameObject.GetComponentInParent<T>(); }
@@ -42,14 +34,9 @@ namespace UnityEngine
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
         public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
         public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
 
         // Hooks for the engine's own components (scripts use messages instead).
         internal virtual void OnAttached() { }
@@ -82,8 +69,6 @@ namespace UnityEngine
         internal bool m_started;
         internal bool m_onEnableCalled;
 
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -101,10 +86,7 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName, null, null); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, null, routine, null); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, null, null, routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null, null, null); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object

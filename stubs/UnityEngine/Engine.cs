@@ -40,8 +40,6 @@ namespace UnityEngine
         private static SceneInfo s_pendingSingleLoad;
         private class PendingAdditive { public SceneInfo scene; public AsyncOperation op; public int frame; }
         private static readonly List<PendingAdditive> s_pendingAdditive = new List<PendingAdditive>();
-        internal static int s_loadedLevel = -1;
-        internal static string s_loadedLevelName = string.Empty;
 
         public static bool BuildingAssets { get { return s_assetDepth > 0; } }
 
@@ -65,8 +63,6 @@ namespace UnityEngine
             s_bundles.Clear();
             s_pendingSingleLoad = null;
             s_pendingAdditive.Clear();
-            s_loadedLevel = -1;
-            s_loadedLevelName = string.Empty;
             Lines.Clear();
             HostMap.Clear();
             ExpansionStoragePath = null;
@@ -79,7 +75,6 @@ namespace UnityEngine
             GUI.Reset();
             PlayerPrefs.Reset();
             Resources.Reset();
-            AudioListener.volume = 1f;
             Random.InitState(0);
         }
 
@@ -696,7 +691,6 @@ namespace UnityEngine
                 s_pendingAdditive.Remove(p);
                 BuildScene(p.scene.build);
                 Effect("scene loaded additively: " + p.scene.name);
-                p.op.m_progress = 1f;
                 p.op.m_isDone = true;
             }
         }
@@ -710,8 +704,6 @@ namespace UnityEngine
             }
             foreach (GameObject go in SceneGameObjects())
                 if (!go.m_destroyed && go.transform.parent == null && !go.m_dontDestroyOnLoad) DestroyNow(go);
-            s_loadedLevel = s.index;
-            s_loadedLevelName = s.name;
             BuildScene(s.build);
             Effect("scene loaded: " + s.name + " (" + s.index + ")");
         }

@@ -6,31 +6,12 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public class GUIStyleState
-    {
-        public Color textColor = Color.white;
-        public Texture2D background;
-    }
-
-    public class GUIStyle
-    {
-        public string name = string.Empty;
-        public int fontSize;
-        public Font font;
-        public bool wordWrap;
-        public TextAnchor alignment;
-        public GUIStyleState normal = new GUIStyleState();
-        public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { name = other.name; fontSize = other.fontSize; font = other.font; wordWrap = other.wordWrap; alignment = other.alignment; }
-    }
+    public class GUIStyle { }
 
     public static class GUI
     {
         public static Color color = Color.white;
-        public static Color backgroundColor = Color.white;
-        public static Color contentColor = Color.white;
         public static bool enabled = true;
-        public static int depth;
         private static List<string> s_drawing = new List<string>();
         private static List<string> s_lastFrame = new List<string>();
         private static Vector2 s_downPosition = new Vector2(-1f, -1f);
@@ -76,15 +57,8 @@ namespace UnityEngine
 
         public static bool Button(Rect position, string text) { Record("Button", position, "\"" + text + "\""); return Clicked(position); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
-        public static bool Button(Rect position, Texture image) { Record("Button", position, image != null ? image.name : "null"); return Clicked(position); }
-        public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, image); }
         public static void Label(Rect position, string text) { Record("Label", position, "\"" + text + "\""); }
-        public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
-        public static void Label(Rect position, Texture image) { Record("Label", position, image != null ? image.name : "null"); }
         public static void Box(Rect position, string text) { Record("Box", position, "\"" + text + "\""); }
-        public static void Box(Rect position, string text, GUIStyle style) { Box(position, text); }
-        public static void DrawTexture(Rect position, Texture image) { DrawTexture(position, image, ScaleMode.StretchToFill, true); }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image, scaleMode, true); }
 
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
         {
@@ -95,16 +69,11 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class Graphic : MonoBehaviour
-    {
-        public Color color = Color.white;
-    }
+    public class Graphic : MonoBehaviour { }
 
     public class Text : Graphic
     {
         public string text = string.Empty;
-        public Font font;
-        public int fontSize = 14;
     }
 
     public class Image : Graphic

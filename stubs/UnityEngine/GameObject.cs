@@ -15,8 +15,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, null) { }
 
         public GameObject(string name, params Type[] components)
@@ -50,11 +48,7 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-
         public void SetActive(bool value) { Engine.SetActive(this, value); }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         // ---- components ----
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -68,13 +62,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components)
-                if (!c.m_destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
 
         public Component[] GetComponents(Type type)
         {
@@ -139,21 +126,13 @@ namespace UnityEngine
 
         // ---- shortcut properties of the engine version the scripts were written for ----
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
         // ---- messages ----
         public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, null, false, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, value, true, options); }
         public void BroadcastMessage(string methodName) { Engine.BroadcastMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, object parameter) { Engine.BroadcastMessage(this, methodName, parameter, true, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Engine.BroadcastMessage(this, methodName, null, false, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Engine.BroadcastMessage(this, methodName, parameter, true, options); }
 
         // ---- static lookups (active scene objects only) ----
         public static GameObject Find(string name)
@@ -176,25 +155,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.SceneGameObjects())
                 if (go.tag == tag && go.activeInHierarchy) return go;
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.SceneGameObjects())
-                if (go.tag == tag && go.activeInHierarchy) list.Add(go);
-            return list.ToArray();
-        }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            GameObject go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>().sharedMesh = Mesh.CreateUnitQuad();
-            go.AddComponent<MeshRenderer>();
-            go.AddComponent<BoxCollider>();
-            return go;
         }
     }
 }

@@ -62,8 +62,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
         // ---- creation and destruction ----
-        public static Object Instantiate(Object original) { return Engine.Instantiate(original); }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             Object copy = Engine.Instantiate(original);
@@ -76,7 +74,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
 
         // ---- queries ----
@@ -111,14 +108,12 @@ namespace UnityEngine
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type a, Type b, Type c) { m_Type0 = a; m_Type1 = b; m_Type2 = c; }
     }
 
     [Flags]
     public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
     public enum Space { World = 0, Self = 1 }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }

@@ -1,8 +1,6 @@
 // Engine stand-in: colliders and ray casts against their world boxes, audio sources that keep
 // clip, volume, time and playing state (starts and stops are logged, nothing is heard), and
 // legacy animation that plays clips by time. Written for this project (no Unity code).
-using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,7 +8,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         private bool m_enabled = true;
-        public bool isTrigger;
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 
         public virtual Bounds bounds { get { return Renderer.TransformBounds(transform, new Bounds(Vector3.zero, Vector3.one)); } }
@@ -24,18 +21,9 @@ namespace UnityEngine
         public override Bounds bounds { get { return Renderer.TransformBounds(transform, new Bounds(center, size)); } }
     }
 
-    public sealed class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-
-        public override Bounds bounds { get { return Renderer.TransformBounds(transform, new Bounds(center, Vector3.one * radius * 2f)); } }
-    }
-
     public sealed class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
 
         public override Bounds bounds
         {
@@ -47,18 +35,13 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -67,11 +50,6 @@ namespace UnityEngine
             hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
             return hits.Length > 0;
         }
-
-        public static bool Raycast(Ray ray, float maxDistance) { RaycastHit h; return Raycast(ray, out h, maxDistance, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask) { RaycastHit h; return Raycast(ray, out h, maxDistance, layerMask); }
-        public static RaycastHit[] RaycastAll(Ray ray) { return Cast(ray, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return Cast(ray, maxDistance, layerMask); }
 
         // Nearest hit first.
         private static RaycastHit[] Cast(Ray ray, float maxDistance, int layerMask)
@@ -82,7 +60,7 @@ namespace UnityEngine
                 if (!c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 float d;
                 if (!c.bounds.IntersectRay(ray, out d) || d > maxDistance) continue;
-                hits.Add(new RaycastHit { collider = c, point = ray.GetPoint(d), distance = d, normal = -ray.direction });
+                hits.Add(new RaycastHit { collider = c, point = ray.GetPoint(d), distance = d });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
@@ -92,10 +70,7 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         internal float m_length;
-        public int frequency = 44100;
-        public int channels = 1;
         public float length { get { return m_length; } }
-        public int samples { get { return (int)(m_length * frequency); } }
 
         internal AudioClip(string name, float length)
         {
@@ -105,19 +80,8 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip(name, (float)lengthSamples / frequency) { channels = channels, frequency = frequency };
+            return new AudioClip(name, (float)lengthSamples / frequency);
         }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-        {
-            return Create(name, lengthSamples, channels, frequency, stream);
-        }
-    }
-
-    public static class AudioListener
-    {
-        public static float volume = 1f;
-        public static bool pause;
     }
 
     public sealed class AudioSource : Behaviour
@@ -128,8 +92,6 @@ namespace UnityEngine
         public bool loop;
         public bool mute;
         public bool playOnAwake = true;
-        public bool ignoreListenerVolume;
-        public int priority = 128;
         public float minDistance = 1f;
         public float maxDistance = 500f;
         public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
@@ -151,14 +113,6 @@ namespace UnityEngine
             m_playing = true;
             m_delay = 0f;
             Engine.Effect("audio play " + Describe(clip) + (loop ? " (loop)" : string.Empty) + (m_time > 0f ? " from " + m_time.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : string.Empty));
-        }
-
-        public void PlayDelayed(float delay)
-        {
-            if (clip == null || !isActiveAndEnabled) return;
-            m_playing = true;
-            m_delay = delay;
-            if (delay <= 0f) Play();
         }
 
         public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
@@ -222,11 +176,7 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         public float length;
-        public float frameRate = 30f;
         public WrapMode wrapMode;
-        public bool legacy = true;
-
-        public AnimationClip() { }
 
         public AnimationClip(string name, float length)
         {
@@ -241,7 +191,6 @@ namespace UnityEngine
         public AnimationClip clip;
         public float time;
         public float speed = 1f;
-        public float weight = 1f;
         public int layer;
         public bool enabled;
         public WrapMode wrapMode;
@@ -255,7 +204,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         private readonly List<AnimationState> m_states = new List<AnimationState>();
         private AnimationClip m_clip;
@@ -303,14 +252,6 @@ namespace UnityEngine
             s.wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : m_wrapMode;
         }
 
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState s = this[name];
-            return s != null ? s.clip : null;
-        }
-
-        public int GetClipCount() { return m_states.Count; }
-
         public bool isPlaying
         {
             get
@@ -318,12 +259,6 @@ namespace UnityEngine
                 foreach (AnimationState s in m_states) if (s.enabled) return true;
                 return false;
             }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = this[name];
-            return s != null && s.enabled;
         }
 
         public bool Play() { return Play(PlayMode.StopSameLayer); }
@@ -343,26 +278,12 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { Play(animation, PlayMode.StopSameLayer); }
-
         public void Stop()
         {
             foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0f; }
         }
 
-        public void Stop(string name)
-        {
-            AnimationState s = this[name];
-            if (s != null) { s.enabled = false; s.time = 0f; }
-        }
-
         public void Rewind() { foreach (AnimationState s in m_states) s.time = 0f; }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = this[name];
-            if (s != null) s.time = 0f;
-        }
 
         // The clips animate nothing here; sampling has no effect.
         public void Sample() { }
@@ -391,7 +312,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public IEnumerator GetEnumerator() { return m_states.ToArray().GetEnumerator(); }
     }
 }

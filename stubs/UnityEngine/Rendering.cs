@@ -14,9 +14,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = Color.black;
-        public Rect rect = new Rect(0f, 0f, 1f, 1f);
         private float m_aspect = -1f;
 
         public float aspect
@@ -25,9 +22,6 @@ namespace UnityEngine
             set { m_aspect = value; }
         }
 
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-
         public static Camera main
         {
             get
@@ -35,17 +29,6 @@ namespace UnityEngine
                 foreach (Camera c in Engine.AllComponents<Camera>())
                     if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera") return c;
                 return null;
-            }
-        }
-
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> list = new List<Camera>();
-                foreach (Camera c in Engine.AllComponents<Camera>())
-                    if (c.enabled && c.gameObject.activeInHierarchy) list.Add(c);
-                return list.ToArray();
             }
         }
 
@@ -85,11 +68,6 @@ namespace UnityEngine
         public Vector3 ScreenToViewportPoint(Vector3 position)
         {
             return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
         }
 
         public Ray ViewportPointToRay(Vector3 viewport)
@@ -145,9 +123,6 @@ namespace UnityEngine
         private bool m_instanced;
         public string sortingLayerName = "Default";
         public int sortingOrder;
-        public int sortingLayerID;
-        public bool castShadows = true;
-        public bool receiveShadows = true;
 
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 
@@ -172,14 +147,6 @@ namespace UnityEngine
             }
             set { m_sharedMaterial = value; m_instanced = true; }
         }
-
-        public Material[] sharedMaterials
-        {
-            get { return m_sharedMaterial == null ? new Material[0] : new[] { m_sharedMaterial }; }
-            set { sharedMaterial = value.Length > 0 ? value[0] : null; }
-        }
-
-        public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
 
         internal override void OnCloned() { m_instanced = false; }
 
@@ -215,7 +182,6 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
     }
 
     public sealed class Shader : Object
@@ -239,7 +205,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
-        private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
         private int m_renderQueue = -1;
         public Shader shader;
         public Vector2 mainTextureOffset;
@@ -260,7 +225,6 @@ namespace UnityEngine
             mainTextureScale = source.mainTextureScale;
             foreach (KeyValuePair<string, Color> e in source.m_colors) m_colors[e.Key] = e.Value;
             foreach (KeyValuePair<string, Texture> e in source.m_textures) m_textures[e.Key] = e.Value;
-            foreach (KeyValuePair<string, float> e in source.m_floats) m_floats[e.Key] = e.Value;
         }
 
         [Obsolete("Creating materials from shader source is deprecated")]
@@ -292,9 +256,6 @@ namespace UnityEngine
         }
 
         public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; }
-        public float GetFloat(string propertyName) { float f; return m_floats.TryGetValue(propertyName, out f) ? f : 0f; }
-        public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
-        public bool HasProperty(string propertyName) { return true; }
     }
 
     public class Texture : Object
@@ -312,7 +273,6 @@ namespace UnityEngine
     {
         private Color[] m_pixels;
         public TextureFormat format;
-        public bool mipmap;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 
@@ -321,7 +281,6 @@ namespace UnityEngine
             m_width = width;
             m_height = height;
             this.format = format;
-            this.mipmap = mipmap;
         }
 
         private Color[] Pixels
@@ -339,10 +298,7 @@ namespace UnityEngine
 
         public void SetPixel(int x, int y, Color color) { Pixels[y * m_width + x] = color; }
         public Color GetPixel(int x, int y) { return Pixels[y * m_width + x]; }
-        public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-        public void SetPixels(Color[] colors) { m_pixels = (Color[])colors.Clone(); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
 
         public bool Resize(int width, int height)
         {
@@ -420,31 +376,11 @@ namespace UnityEngine
             normals = new Vector3[m_vertices.Length];
             for (int i = 0; i < normals.Length; i++) normals[i] = Vector3.back;
         }
-
-        public void Clear()
-        {
-            m_vertices = new Vector3[0];
-            triangles = new int[0];
-            uv = new Vector2[0];
-            normals = new Vector3[0];
-            bounds = new Bounds();
-        }
-
-        internal static Mesh CreateUnitQuad()
-        {
-            Mesh m = new Mesh { name = "Quad" };
-            m.vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) };
-            m.uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
-            m.triangles = new[] { 0, 2, 1, 2, 3, 1 };
-            m.RecalculateNormals();
-            return m;
-        }
     }
 
     public sealed class Font : Object
     {
         public Material material;
-        public Font() : this("Font") { }
 
         public Font(string name)
         {
@@ -459,23 +395,17 @@ namespace UnityEngine
         public Font font;
         public int fontSize;
         public FontStyle fontStyle;
-        public float characterSize = 1f;
-        public float lineSpacing = 1f;
         public TextAnchor anchor;
         public TextAlignment alignment;
-        public Color color = Color.white;
-        public bool richText = true;
     }
 
     public sealed class Sprite : Object
     {
         public Rect rect;
-        public Texture2D texture;
-        public Vector2 pivot;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "Sprite" };
+            return new Sprite { rect = rect, name = texture != null ? texture.name : "Sprite" };
         }
     }
 
@@ -483,34 +413,20 @@ namespace UnityEngine
     {
         internal string m_text = string.Empty;
         public string text { get { return m_text; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_text); } }
-        public TextAsset() { }
         public TextAsset(string text) { m_text = text; }
     }
 
     public sealed class ParticleSystem : Component
     {
-        private bool m_playing;
-        public bool isPlaying { get { return m_playing; } }
-
         public void Play()
         {
-            m_playing = true;
             Engine.Effect("particles play on " + gameObject.name);
         }
-
-        public void Stop() { m_playing = false; }
-        public void Pause() { m_playing = false; }
-        public void Emit(int count) { Engine.Effect("particles emit " + count + " on " + gameObject.name); }
     }
-
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode;
-        public int sortingOrder;
     }
 
     public sealed class CanvasGroup : Component
@@ -518,15 +434,10 @@ namespace UnityEngine
         public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 
     public static class Gizmos
     {
-        public static Color color = Color.white;
-        public static void DrawIcon(Vector3 center, string name) { }
         public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

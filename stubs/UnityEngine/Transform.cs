@@ -1,12 +1,11 @@
 // Engine stand-in: Transform hierarchy (local/world position, rotation, scale) and a plain
 // RectTransform. Written for this project (no Unity code).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_parent;
         internal readonly List<Transform> m_children = new List<Transform>();
@@ -32,7 +31,6 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
 
         public Vector3 lossyScale
         {
@@ -40,8 +38,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Matrix4x4 localToWorldMatrix
         {
@@ -57,10 +53,7 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
         public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 
@@ -70,18 +63,6 @@ namespace UnityEngine
         }
 
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = m_localRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
 
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
@@ -91,16 +72,12 @@ namespace UnityEngine
             if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, worldUp);
         }
 
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
         // ---- hierarchy ----
         public Transform parent
         {
             get { return m_parent; }
             set { SetParent(value, true); }
         }
-
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
@@ -148,28 +125,6 @@ namespace UnityEngine
         }
 
         [Obsolete] public Transform FindChild(string name) { return Find(name); }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_parent) if (t == parent) return true;
-            return false;
-        }
-
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-
-        public void SetAsLastSibling()
-        {
-            if (m_parent == null) return;
-            m_parent.m_children.Remove(this);
-            m_parent.m_children.Add(this);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_children.ToArray()) c.SetParent(null, true);
-        }
-
-        public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
     }
 
     // A plain rectangle transform: the rect is centred on the pivot (the object's local position).
