@@ -48,8 +48,10 @@ public abstract class InteractionBase : MonoBehaviour
 	void LateUpdate()
 	{
 		// Tested by bounds, not by visibility messages: a renderer switched off in OffScreen is never visible again.
+		if (!NotifyWhenOffscreen)
+			return;
 		Renderer r = GetComponent<Renderer>();
-		if (!NotifyWhenOffscreen || r == null || Camera.main == null)
+		if (r == null || Camera.main == null)
 			return;
 		bool onScreen = GeometryUtility.TestPlanesAABB(GeometryUtility.CalculateFrustumPlanes(Camera.main), r.bounds);
 		if (onScreen == m_onScreen)
