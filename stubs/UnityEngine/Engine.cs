@@ -239,7 +239,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                foreach (Type t in new[] { req.m_Type0, req.m_Type1 })
                     if (t != null && go.GetComponent(t) == null) AddComponent(go, t);
             Component c = (Component)Activator.CreateInstance(type, true);
             Attach(go, c);

@@ -97,7 +97,6 @@ namespace UnityEngine
         public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
         private bool m_playing;
         private float m_time;
-        private float m_delay;
 
         public bool isPlaying { get { return m_playing; } }
         public float time { get { return m_time; } set { m_time = value; } }
@@ -111,7 +110,6 @@ namespace UnityEngine
         {
             if (clip == null || !isActiveAndEnabled) return;
             m_playing = true;
-            m_delay = 0f;
             Engine.Effect("audio play " + Describe(clip) + (loop ? " (loop)" : string.Empty) + (m_time > 0f ? " from " + m_time.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : string.Empty));
         }
 
@@ -145,12 +143,6 @@ namespace UnityEngine
         {
             if (!m_playing || !enabled) return;
             float dt = Time.unscaledDeltaTime;
-            if (m_delay > 0f)
-            {
-                m_delay -= dt;
-                if (m_delay <= 0f) Play();
-                return;
-            }
             m_time += dt * pitch;
             float length = clip != null ? clip.length : 0f;
             if (m_time < length) return;
