@@ -88,6 +88,20 @@ public class InputTests
 	}
 
 	[Fact]
+	public void EqualOvershootAtLeftAndRightShowsBothBordersAlike()
+	{
+		InStage();
+		RubberBorderVisualizer borders = Camera.main.GetComponent<RubberBorderVisualizer>();
+		for (int i = 0; i < 60; i++)
+		{
+			borders.UpdateBorder(0.5f, 0.5f, 0f, 0f);
+			Engine.Step();
+		}
+		Transform left = GameObject.Find("RubberBorderGradient_Left").transform;
+		Assert.Equal(GameObject.Find("RubberBorderGradient_Right").transform.localScale.y, left.localScale.y, 4);
+	}
+
+	[Fact]
 	public void MoveUnderTheMinimumDragIsATap()
 	{
 		InStage();

@@ -36,6 +36,11 @@ public class LocalizationSoundTests
 		Run("send", "Menu", "UpdateBannerClicked");
 		Assert.StartsWith("Für Eltern:\nBitte nach ", TestGame.Find<TextMesh>("Hint").text);
 		Assert.Equal("Zieh zwei Finger auseinander,\num näher heranzugehen!", Loca("tutorial_pinch"));
+		Text label = Scenes.UIObj("Label", null).AddComponent<Text>();
+		label.text = "title";
+		label.gameObject.AddComponent<UnityUITextLocalization>();   // no key: the label's text is the key
+		Engine.Step();
+		Assert.Equal("Spieltitel", label.text);
 	}
 
 	[Fact]
@@ -47,8 +52,9 @@ public class LocalizationSoundTests
 		Assert.True(TestGame.Logged("Unknown localization key: promo_heading."));
 
 		LocaCSVParser parser = new GameObject("Table").AddComponent<LocaCSVParser>();
-		Scenes.Set(parser, "CSVFile", new TextAsset("KEY\tPortuguese\n\tpt\ntitle\tTítulo do jogo\n"));
+		Scenes.Set(parser, "CSVFile", new TextAsset("KEY\tPortuguese\n\tpt\ntitle\tTítulo do jogo\nplay\tJogar"));
 		Assert.Equal("Título do jogo", parser.GetLocalizedDictionary(LocaLanguageLong.Portuguese_Brasil)["title"]);
+		Assert.Equal("Jogar", parser.GetLocalizedDictionary(LocaLanguageLong.Portuguese)["play"]);   // the last row, no newline after it
 		Assert.Empty(parser.GetLocalizedDictionary(LocaLanguageLong.Spanish_Spain));
 		Assert.True(TestGame.Logged("Language not found: Spanish_Spain (es_ES)"));
 	}
@@ -60,9 +66,8 @@ public class LocalizationSoundTests
 		LocaStringProvider.SetLanguage(LocaLanguageLong.English);
 		Assert.True(TestGame.Logged("Change from German to English"));
 		Assert.Equal("Game title", Loca("title"));
-		// German is the device language, so this changes nothing.
-		LocaStringProvider.SetLanguage(LocaLanguageLong.German);
-		Assert.Equal("Game title", Loca("title"));
+		LocaStringProvider.SetLanguage(LocaLanguageLong.German);   // back to the device language
+		Assert.Equal("Spieltitel", Loca("title"));
 
 		string all = LocaStringProvider.GetAllLocalizedStringsCombined(LocaLanguageLong.German);
 		Assert.StartsWith("SpieltitelLos geht's!ImpressumFür Eltern:\\nBitte nach links wischen", all);

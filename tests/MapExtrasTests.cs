@@ -137,8 +137,15 @@ public class MapExtrasTests
 		Engine.RunSeconds(2f);
 		Assert.Equal("Buy now", TestGame.Find<Text>("LookInsideHeading").text);
 		Assert.True(TestGame.Logged("audio stop 'audiobook_sample'"));
-		Assert.True(progress.value < 0.01f);
+		Assert.Equal(0f, progress.value);
 		Assert.True(music.isPlaying && music.volume > 0.79f);
+
+		Program.Run(new[] { "drag", "200", "384", "800", "384" }); // back to the audiobook page
+		Engine.RunSeconds(2f);
+		Send("Hoerbuch", "OnPlayButton");
+		Engine.RunSeconds(31f);   // the 30 s sample plays to its end
+		Assert.True(Active("PlayButton") && !Active("PauseButton"));
+		Assert.Equal(0f, progress.value);
 	}
 
 	[Fact]
@@ -180,6 +187,15 @@ public class MapExtrasTests
 		Assert.True(Engine.FindGameObject("CreditsText").transform.position.y > y + 4f);
 		Engine.RunSeconds(30f);
 		Assert.False(Active("CreditsText"));
+	}
+
+	[Fact]
+	public void AMapWithoutAnImprintButtonStarts()
+	{
+		TestGame.Boot();
+		new GameObject("OtherMap").AddComponent<StageMap>();
+		Engine.Step();
+		Assert.False(TestGame.Logged("Exception"));
 	}
 
 	[Fact]
@@ -249,6 +265,26 @@ public class MapExtrasTests
 		Transform second = Engine.FindGameObject("PanelPage1").transform;
 		Assert.Same(panel, second.parent);
 		Assert.Equal(400f, ((RectTransform)second).anchoredPosition.x);
+
+		// Four pages of 800 are centred too: 1.5 pages to the right.
+		ScaleBookPagePanel four = Scenes.UIObj("FourPages", null).AddComponent<ScaleBookPagePanel>();
+		((RectTransform)four.transform).sizeDelta = new Vector2(800f, 600f);
+		four.m_contentPages = new RectTransform[4];
+		for (int i = 0; i < 4; i++) four.m_contentPages[i] = (RectTransform)Scenes.UIObj("FourPages" + i, null).transform;
+		Engine.RunSeconds(0.2f);
+		Assert.Equal(1200f, four.transform.position.x);
+	}
+
+	[Fact]
+	public void BookPagesOnAWiderScreenFillItsWidthInReferenceUnits()
+	{
+		TestGame.Fresh();
+		Screen.SetResolution(2048, 1152, true);   // 16:9, twice the reference width
+		Engine.LoadScene(0);
+		Engine.RunSeconds(10f);
+		RectTransform page = (RectTransform)Engine.FindGameObject("Page2").transform;
+		Assert.Equal(1365.3f, page.sizeDelta.x, 1);
+		Assert.Equal(1024f, page.sizeDelta.y, 1);
 	}
 
 	private static float MaxTilt(Transform t, int frames)

@@ -252,6 +252,11 @@ public class MiniGameTests
 		a.Trigger();
 		Assert.Equal(21, TestGame.Count("StageProp"));
 		Assert.True(TestGame.Logged("TRACE DEPTH REACHED: 20"));
+		Probe c = Prop<Probe>("C"), d = Prop<Probe>("D");   // update receivers of each other
+		c.m_updateReceiver = new Interactable[] { d };
+		d.m_updateReceiver = new Interactable[] { c };
+		c.InteractableUpdate(0);
+		Assert.Equal(21, TestGame.Count("update"));
 	}
 
 	[Fact]
@@ -292,10 +297,14 @@ public class MiniGameTests
 		unlisted.m_miniGameID = "z";
 		MiniGameManager.Editor_UpdateAllMiniGamesList();   // the scene's minigames, this one too
 		Assert.Same(unlisted, MiniGameManager.Editor_GetMiniGames()[3]);
+		Object.Destroy(first);   // deleted games leave the list
+		Object.Destroy(second);
+		Engine.Step();
+		Assert.Equal(2, MiniGameManager.Editor_GetMiniGames().Count);
 	}
 
 	[Fact]
-	public void SequenceGuiFillsOneSlotPerPositionAndReusesIt()
+	public void SequenceGuiFillsOneSlotPerPositionReusesItAndBannerRowsAreCentred()
 	{
 		InStage();
 		SequenceGUI gui = new GameObject("Sequence").AddComponent<SequenceGUI>();
@@ -306,5 +315,68 @@ public class MiniGameTests
 		GameObject[] slots = MiniGameManager.GUIGroup.m_iconSlots;
 		Assert.Equal(1, slots[0].transform.childCount);
 		Assert.Equal("icon_key icon_apple", slots[0].GetComponentInChildren<Renderer>().material.mainTexture.name + " " + slots[1].GetComponentInChildren<Renderer>().material.mainTexture.name);
+		gui.enabled = false;   // switched off and reused: it starts again from the first slot
+		gui.enabled = true;
+		gui.SetProgress(3, 1);
+		Engine.Step();
+		Assert.Equal("icon_key", slots[0].GetComponentInChildren<Renderer>().material.mainTexture.name);
+
+		MiniGameManager.GUIGroup.CreateSlots(11);   // three rows of at most five, centred on the banner
+		slots = MiniGameManager.GUIGroup.m_iconSlots;
+		Assert.Equal(new[] { 1f, 0f }, new[] { slots[0].transform.localPosition.y, slots[1].transform.localPosition.y });
+	}
+
+	[Fact]
+	public void AGameThatKeepsItsOwnProgressGoesOnToTheNextSubGameAfterAWin()
+	{
+		InStage();
+		Engine.RegisterBundle("HiddenObjectsGame", () =>
+		{
+			GameObject root = Scenes.BuildHiddenObjectsGame();
+			root.GetComponent<HiddenObjectsGame>().m_externalTriggeredSeletection = false;
+			return new UnityEngine.Object[] { root };
+		});
+		PlayerPrefs.SetInt("hog_burghof_nextSubgame", 1);
+		HiddenObjectsGame game = Launch();
+		foreach (InteractableMiniGameProgress hidden in game.m_hiddenObjects) Tap(hidden.transform.position);
+		Assert.Equal(2, PlayerPrefs.GetInt("hog_burghof_nextSubgame"));
+	}
+
+	[Fact]
+	public void SpeechBubbleStepsKeepTheBubbleAtTheTargetsScale()
+	{
+		InStage();
+		Transform speaker = new GameObject("Speaker").transform;
+		speaker.localScale = new Vector3(2f, 2f, 1f);
+		CSE_SpeechBubble step = Cse<CSE_SpeechBubble>(true, 0f);
+		step.m_trTarget = speaker;
+		step.m_sParam = "speech_welcome";
+		Vector3[] scales = new Vector3[2];
+		for (int i = 0; i < 2; i++)
+		{
+			GameManager.GetInstance.StartCoroutine(step.Run());
+			Engine.RunSeconds(1f);
+			scales[i] = GameObject.Find("MiniGameSpeechBubble").transform.lossyScale;
+			Cmd("click 500 400");
+			Engine.RunSeconds(1f);
+		}
+		Assert.Equal(new Vector3(2f, 2f, 1f), scales[0]);
+		Assert.Equal(scales[0], scales[1]);
+	}
+
+	[Fact]
+	public void AnInputStepThatHidesNothingLeavesTheHiddenGuiToTheEnableStep()
+	{
+		InStage();
+		Transform bookmark = TestGame.Find<Transform>("BookMarkGUI");
+		Vector3 shown = bookmark.localPosition;
+		CSE_Input hide = Cse<CSE_Input>(false, 0f);
+		hide.m_bParam3 = true;
+		foreach (CSE_Input step in new[] { hide, Cse<CSE_Input>(false, 0f), Cse<CSE_Input>(true, 0f) })
+		{
+			GameManager.GetInstance.StartCoroutine(step.Run());
+			Engine.RunSeconds(2f);
+		}
+		Assert.Equal(shown, bookmark.localPosition);
 	}
 }

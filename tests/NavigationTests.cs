@@ -112,6 +112,22 @@ public class NavigationTests
 	}
 
 	[Fact]
+	public void AStageThatFailsToLoadLeavesTheMenuAsItWas()
+	{
+		TestGame.Boot();
+		Object.FindObjectOfType<StageTarget>().m_stageName = "Nowhere";   // no such scene
+		foreach (iTweenPath path in Object.FindObjectsOfType<iTweenPath>())
+			path.pathName = path.pathName.Replace("Burghof", "Nowhere");
+		Send("Menu", "GotoStage");
+		Engine.RunSeconds(15f);
+		Assert.True(TestGame.Logged("Stage load failed: error"));
+		Assert.Equal(GameManager.GameStates.Menu, Gm.GameState);
+		Assert.True(InputManager.GetInstance().m_inputEnabled);
+		Near(new Vector3(0f, 0f, -10f), Cam, 0.01f);
+		Assert.False(Engine.FindGameObject("Visual").activeSelf);
+	}
+
+	[Fact]
 	public void OverviewAndBackToTheTappedPoint()
 	{
 		InStage(true);

@@ -194,6 +194,9 @@ public class PreloaderRenderTests
 		Engine.RunSeconds(0.5f);
 		Assert.Equal(0.55f, sprite.transform.localScale.y, 3);
 		Assert.Equal(-0.55f, sprite.transform.localScale.x, 3);
+		sprite.transform.localScale = Vector3.one;   // done scaling: the scale is left alone
+		Engine.Step();
+		Assert.Equal(Vector3.one, sprite.transform.localScale);
 	}
 
 	[Fact]
@@ -219,7 +222,7 @@ public class PreloaderRenderTests
 	}
 
 	[Fact]
-	public void AnimTestArrowKeysScrubTheEnterAnimation()
+	public void AnimTestArrowKeysScrubTheEnterAnimationAndTheLeaveAnimationPlays()
 	{
 		TestGame.Boot();
 		GameObject go = new GameObject("AnimTest");
@@ -227,7 +230,7 @@ public class PreloaderRenderTests
 		anim.playAutomatically = false;
 		AnimationClip enter = new AnimationClip("Enter", 4f), leave = new AnimationClip("Leave", 2f);
 		anim.AddClip(leave, leave.name);
-		anim.clip = enter;
+		anim.AddClip(enter, enter.name);
 		AnimTest test = go.AddComponent<AnimTest>();
 		test.m_enterAnimation = enter;
 		test.m_leaveAnimation = leave;
@@ -240,6 +243,11 @@ public class PreloaderRenderTests
 		Engine.RunSeconds(3f);
 		Assert.Equal(0f, anim["Enter"].normalizedTime, 3);
 		Assert.False(anim["Leave"].enabled);
+
+		test.PlayLeaveAnimation();   // the leave clip runs; the enter clip stays frozen
+		Engine.RunSeconds(1f);
+		Assert.Equal(0.5f, anim["Leave"].normalizedTime, 1);
+		Assert.Equal(0f, anim["Enter"].speed);
 	}
 
 	[Fact]

@@ -77,8 +77,7 @@ public class AnimTest : MonoBehaviour {
 		m_leaveAnimState.enabled = true;
 		
 		m_leaveAnimState.normalizedTime = (m_reverseLeaveAnimation ? 1 : 0);
-		// Sets speed on the enter state even though the leave state is the one enabled.
-		m_enterAnimState.speed =  (m_reverseLeaveAnimation ? -1 : 1);
+		m_leaveAnimState.speed =  (m_reverseLeaveAnimation ? -1 : 1);
 		
 		animation.Sample();
 	}
@@ -106,8 +105,7 @@ public class AnimTest : MonoBehaviour {
 		m_leaveAnimState.enabled = true;
 
 		m_leaveAnimState.normalizedTime = (m_reverseLeaveAnimation ? 1 : 0);
-		// Again sets speed on the enter state while the leave state plays.
-		m_enterAnimState.speed = (m_reverseLeaveAnimation ? -1 : 1);
+		m_leaveAnimState.speed = (m_reverseLeaveAnimation ? -1 : 1);
 		 
 		animation.Play();
 		

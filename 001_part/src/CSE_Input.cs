@@ -49,7 +49,7 @@ public class CSE_Input : CSE_Base
 				((StageIngame)GameManager.GetInstance.GetCurrentStage).SetGUI(false);
 				yield return new WaitForSeconds(0.25f);
 			}
-			s_guiHidden = m_bParam3;
+			s_guiHidden |= m_bParam3;
 		}
 		yield break;
 	}

@@ -15,6 +15,7 @@ public class CSE_SpeechBubble : CSE_Base
 	/// ones outside the bubble.
 	/// </summary>
 	private static Material[] s_speechBubbleMaterials = null;
+	private static Vector3 s_speechBubbleScale;
 
 	private bool m_speechBubbleActive = false;
 	private bool m_speechBubbleAlreadyShowed = false;
@@ -51,10 +52,10 @@ public class CSE_SpeechBubble : CSE_Base
 			{
 				s_speechBubble.transform.position = this.m_trTarget.position;
 
-				Vector3 lS = s_speechBubble.transform.localScale;
+				Vector3 lS = s_speechBubbleScale;
 				Vector3 tS = this.m_trTarget.localScale;
-				// Scales the bubble by the target's scale; a target at (2,2,1) on a bubble at
-				// (1,1,1) gives (2,2,1). The product compounds if the bubble is already scaled.
+				// Scales the bubble as built by the target's scale; a target at (2,2,1) on a bubble
+				// at (1,1,1) gives (2,2,1), however often it runs.
 				s_speechBubble.transform.localScale = Vector3.Scale(lS, tS);
 			}
 			
@@ -138,6 +139,7 @@ public class CSE_SpeechBubble : CSE_Base
 			// Parents the shared bubble to the first target only; later targets move it by
 			// position without reparenting.
 			s_speechBubble.transform.parent = this.m_trTarget;
+			s_speechBubbleScale = s_speechBubble.transform.localScale;
 			
 			if(s_speechBubble == null)
 			{

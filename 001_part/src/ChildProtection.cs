@@ -112,6 +112,7 @@ public class ChildProtection : MonoBehaviour
 		if (m_tutVisible)
 		{
 			TutorialManager.ShowTutorial();
+			m_tutVisible = false;
 		}
 		m_isVisible = false;
 		InputManager.SetUnlockSwipeCheck(InputManager.UnlockSwipe.Disabled, null);

@@ -526,6 +526,20 @@ public class GameManager : MonoBehaviour
         else
         {
             Debug.LogError( "Stage load failed: " + m_loadFeedback.m_Status.ToString() );
+            // Back to the menu as it was left: the camera returns along the path, then the menu
+            // takes input again.
+            m_stageLoader.DisableLoadIcon();
+            m_currentTransition.ParentToMenuGroup();
+            m_cameraBlender.enabled = true;
+            iTweenCameraAnimator.GetInstance.MoveOnPath(firstStageName, firstStageName + "LookAt", true,
+                                                        m_currentStage.m_cameraLeaveAnimDuration, gameObject, 0.0f, 0.0f);
+            SoundManager.VolumeGlobalFadeIn(m_currentStage.m_cameraLeaveAnimDuration);
+            if (pia != null)
+                pia.FadeInAnimation(m_currentStage.m_cameraLeaveAnimDuration);
+            yield return new WaitForSeconds(m_currentStage.m_cameraLeaveAnimDuration);
+            m_currentTransition.Remove();
+            m_gameState = GameStates.Menu;
+            m_inputManager.EnableInput(true, true);
         }
 
         AppStatistics.PrintStats();
@@ -649,6 +663,21 @@ public class GameManager : MonoBehaviour
         else
         {
             Debug.LogError( "Stage load failed: " + m_loadFeedback.m_Status.ToString() );
+            // The stage stays: the camera comes back in along its path, then the stage takes
+            // input again.
+            m_stageLoader.DisableLoadIcon();
+            m_currentTransition.Remove();
+            SceneBundleManager.EnableAssets(0.0f, true);
+            SoundManager.MusicFadeOut(0.5f);
+            SoundManager.VolumeGlobalFadeIn(m_currentStage.m_cameraEnterAnimDuration);
+            iTweenCameraAnimator.GetInstance.MoveOnPath(firstStageName, firstStageName + "LookAt", false,
+                                                        m_currentStage.m_cameraEnterAnimDuration, gameObject, 0.0f, 0.0f);
+            yield return new WaitForSeconds(m_currentStage.m_cameraEnterAnimDuration);
+            m_cameraBlender.SetDynamic();
+            m_gameState = GameStates.Stage;
+            m_inputManager.EnableInput(true, true);
+            MiniGameManager.EnableMinigames(false, false);
+            m_currentStage.SetGUI( true );
         }
 
         AppStatistics.PrintStats();

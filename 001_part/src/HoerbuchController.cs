@@ -97,9 +97,10 @@ public class HoerbuchController : MonoBehaviour
 		float invLength = 1f / m_audioClip.length;
 		while( m_isPlaying )
 		{
-			// Scrolling away from page 1 stops the sample and resets the bar.
-			if (m_horizontalSnap.CurrentScreen() != 1) {
+			// Scrolling away from page 1, or the sample's end, stops it and resets the bar.
+			if (m_horizontalSnap.CurrentScreen() != 1 || m_playProgress >= m_audioClip.length) {
 				OnStopButton ();
+				yield break;
 			}
 			// Progress follows frame time, not the audio source's own playback time.
 			m_playProgress += Time.deltaTime;

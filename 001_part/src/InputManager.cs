@@ -243,7 +243,7 @@ public class InputManager : MonoBehaviour
             m_fingers[i] = new Finger();
             m_fingers[i].m_fingerID = i;
         }
-        m_invScreenHeight = 1f / Screen.width;
+        m_invScreenHeight = 1f / Screen.height;
         m_invScreenWidth = 1f / Screen.width;
         UpdateMainCamera();
     }
@@ -478,8 +478,8 @@ public class InputManager : MonoBehaviour
         {
             // Click feedback appears only for taps that never became a drag and did not land on
             // stage GUI.
-            if (finger.m_state != ClickState.drag && 
-                !GameManager.GetInstance.GetCurrentStage.TestForGUI(finger.m_positionX, finger.m_positionY))
+            if (finger.m_state != ClickState.drag && (GameManager.GetInstance.GetCurrentStage == null ||
+                !GameManager.GetInstance.GetCurrentStage.TestForGUI(finger.m_positionX, finger.m_positionY)))
                 VisualClickFeedback.Clicked(finger.m_positionX, finger.m_positionY);
             if (finger.m_interactorLink != null)
             {
@@ -615,13 +615,13 @@ public class InputManager : MonoBehaviour
                     if (pinchedFingers[i].m_interactorLink != null)
                     {
                         bool processed = false;
-                        if (m_fingers[i].m_interactorLink != null)
+                        if (pinchedFingers[i].m_interactorLink != null)
                         {
-                            processed = m_fingers[i].m_interactorLink.InputDrag(m_fingers[i].m_movementX, m_fingers[i].m_movementY);
+                            processed = pinchedFingers[i].m_interactorLink.InputDrag(pinchedFingers[i].m_movementX, pinchedFingers[i].m_movementY);
                         }
                         if (!processed && m_cameraScroll)
                         {
-                            m_cameraScroll.InputDrag(m_fingers[i].m_movementX, m_fingers[i].m_movementY);
+                            m_cameraScroll.InputDrag(pinchedFingers[i].m_movementX, pinchedFingers[i].m_movementY);
                         }
                         s_lastDrag = Time.time;
                     }

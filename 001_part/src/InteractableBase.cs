@@ -159,9 +159,9 @@ public abstract class Interactable : InteractionBase
     //--------------------------------------------------------------------------------------------
     public virtual void InteractableUpdate (int traceDepth)
     {
-        // traceDepth is passed on but not compared with c_maxTraceDepth here, and every
+        // A loop of update receivers stops at c_maxTraceDepth, like the triggers; every
         // m_updateReceiver entry must be non-null.
-        for (int i = 0; i < m_updateReceiver.Length; ++i)
+        for (int i = 0; i < m_updateReceiver.Length && traceDepth < c_maxTraceDepth; ++i)
         {
             if (m_enableDebugLog) Debug.Log(Helper.GetDebugFrame() + "InteractableUpdate -> " +this.name+
                 " -> calls " + m_updateReceiver[i], this);

@@ -151,7 +151,11 @@ public class LocaCSVParser : MonoBehaviour {
 				currentString += csvContent[i];
 			}
 		}
-		// A last line with no trailing newline is never added.
+		// A last line with no trailing newline counts too.
+		if (currentString.Length > 0)
+		{
+			returnList.Add(currentString.Split('\t'));
+		}
 		return returnList;
 	}
 }

@@ -72,10 +72,6 @@ public class LocaStringProvider : MonoBehaviour {
 		return result;
 	}
 
-	/// <summary>
-	/// The comparison uses the device language from the getter, not the override that was set, so
-	/// repeated calls keep reloading.
-	/// </summary>
 	static public void SetLanguage(LocaLanguage language)
 	{
 		if(FindInstance())
@@ -122,14 +118,13 @@ public class LocaStringProvider : MonoBehaviour {
 	}
 		
 	/// <summary>
-	/// Reading returns the device language, but writing only changes the override. A get after a
-	/// set does not return the set value.
+	/// The override while it is on, else the device language; writing sets and enables the override.
 	/// </summary>
 	public LocaLanguage CurrentLanguage 
 	{ 
 		get
 		{
-			return PlayerManager.DeviceLanguage;
+			return m_enableLanguageOverride ? m_overrideLanguage : PlayerManager.DeviceLanguage;
 		}
 		private set
 		{
@@ -190,7 +185,7 @@ public class LocaStringProvider : MonoBehaviour {
 		output = output.Replace("\\t", "\t");
 
 		output = output.Replace("<br>", "\n");
-		output = output.Replace("<\br>", "\n");
+		output = output.Replace("<\\br>", "\n");
 
 		return output;
 	}

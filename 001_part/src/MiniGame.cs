@@ -153,7 +153,7 @@ public abstract class MiniGame : MonoBehaviour
 	
 	private void StoreNextLaunchParam()
 	{
-		PlayerPrefs.SetInt(m_miniGameID + "_nextSubgame", m_launchParameter + 1);
+		PlayerPrefs.SetInt(m_miniGameID + "_nextSubgame", m_subGameIndex + 1);
 	}
 	
 	protected virtual void Initialize()

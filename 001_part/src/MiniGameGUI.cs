@@ -262,5 +262,10 @@ public abstract class MiniGameGUI : MonoBehaviour
 		{
 			m_iconShadowInstances.Clear();
 		}
+		
+		if (m_iconPositionIndexTable != null)
+		{
+			m_iconPositionIndexTable.Clear();
+		}
 	}
 }

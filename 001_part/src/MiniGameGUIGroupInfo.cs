@@ -50,12 +50,12 @@ public class MiniGameGUIGroupInfo : MonoBehaviour
 		// left to right, alternating between the two rows.
 		float space = m_width / (rowCount > 1 ? elementCount : m_maxPerRow);
 		float rowMargin = m_height;
-		// Centers the rows vertically: 2 rows at height 2 give startY = 1.
-		float startY = (((float)rowCount-1)*rowMargin) * 0.5f;
 		if(rowCount>1)
 		{
 			rowMargin = m_height / ((float)rowCount-1);
 		}
+		// Centers the rows vertically: 2 rows at height 2 give startY = 1.
+		float startY = (((float)rowCount-1)*rowMargin) * 0.5f;
 		
 		float scale = m_smallScale;
 		// Fewer than 5 elements get the large scale and 25% wider spacing.

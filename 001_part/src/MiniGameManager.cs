@@ -250,7 +250,7 @@ public class MiniGameManager : MonoBehaviour {
 	static public List<MiniGame> Editor_GetMiniGames() {
 		if(FindInstance()) {
 			List<MiniGame> tempList = new List<MiniGame>(s_instance.m_editorAllMiniGames);
-			tempList.Remove(null);
+			tempList.RemoveAll(game => game == null);
 			tempList.Sort(SortMiniGameList);
 			return tempList;
 		} 

@@ -68,6 +68,7 @@ public class MusicControler: MonoBehaviour {
 			m_hasBeedFadedOut	= false;
 		} else if(reset) {
 			m_audio.time  = 0.0f;
+			m_hasBeedFadedOut	= false;
 		}
 		
 		if (!m_audio.isPlaying) {

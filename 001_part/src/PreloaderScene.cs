@@ -60,10 +60,11 @@ public class PreloaderScene : MonoBehaviour
 				while(mainPath == null) //there is no obb file on device
 				{
 					// Once six requests have failed the app is asked to quit; Application.Quit
-					// does not end this coroutine on its own.
+					// does not end this coroutine on its own, so it ends here.
 					if(m_retryCount > 5) // if we retried too many times, exit
 					{
 						Application.Quit();
+						yield break;
 					}
 					
 					yield return new WaitForSeconds(0.5f);

@@ -212,8 +212,6 @@ public class RubberBorderVisualizer : MonoBehaviour
 			extendBottom = Mathf.Min(1.0f, extendBottom - (m_dragDistY * s_dragScale));
 		}
 		
-		// Only the left value is squared; the other three stay linear.
-		extendLeft *= extendLeft;
 		// Transforms are touched only when the value changed, which saves work on frames where
 		// nothing moved.
 		if(m_extendLastLeft != extendLeft)

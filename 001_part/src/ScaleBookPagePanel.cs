@@ -21,7 +21,7 @@ public class ScaleBookPagePanel : MonoBehaviour
 		if (m_contentPages.Length == 2) // hack: else only 1 page visible
 			rTransform.anchoredPosition = new Vector2 (offset, 0);
 		else 
-			rTransform.Translate(pageWidth/(((float)m_contentPages.Length-1f)/2f), 0, 0);
+			rTransform.Translate(offset, 0, 0);
 
 		for( int i=0; i<m_contentPages.Length; i++ )
 		{

@@ -47,7 +47,7 @@ public class SetBookPromoContentWidth : MonoBehaviour
 			float childHeight = refScreenHeight;
 			if ( childAspect < screenAspect )
 			{
-				childWidth = refScreenWidth * screenAspect / childAspect * ( Screen.width / refScreenWidth);
+				childWidth = refScreenWidth * screenAspect / childAspect;
 				childHeight = childWidth / childAspect;
 			}
 			else

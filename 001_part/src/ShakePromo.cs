@@ -17,6 +17,7 @@ public class ShakePromo : MonoBehaviour
     void Start()
     {
         transform.rotation = Quaternion.identity;
+        rotation = transform.rotation;
         state = 0;
         running = false;
         counter = 0;

@@ -37,13 +37,12 @@ public class SortingLayerExposed : MonoBehaviour
                 m_currProgress += Time.deltaTime * velo;
 
 
-                // Progress is not clamped, so the scale keeps extrapolating past the target until
-                // it reaches 1.
+                // Lerp clamps the progress, so the scale stops at the target, or at 1.
                 float scale = Mathf.Lerp(m_startScaling, m_targetScaling, m_currProgress);
 
-                if (scale >= 1.0f)
+                if (scale >= 1.0f || m_currProgress >= 1.0f)
                 {
-                    scale = 1.0f;
+                    scale = Mathf.Min(scale, 1.0f);
                     m_updateScaling = false;
                 }
 

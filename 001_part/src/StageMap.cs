@@ -127,8 +127,9 @@ public class StageMap : Stage
 	{
 		// This Start hides Stage's, which would call OnStart (the sound buttons' first update).
 		OnStart();
-        // Throws if the button was neither assigned nor found by IntroSequence before Start.
-        m_impressButton.SetActive(true);
+        // A button that was not assigned is looked up by IntroSequence, which finds it only active.
+        if (m_impressButton != null)
+            m_impressButton.SetActive(true);
 	}
 
 	public override void OnStart ()

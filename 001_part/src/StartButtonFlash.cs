@@ -15,9 +15,8 @@ public class StartButtonFlash : MonoBehaviour
         if (ps == null)
         {
             Debug.LogError("No packedSprite to flash... ;)");
-            // Disabling does not stop the coroutine started below, which then fails when it calls
-            // PlayAnim on the missing sprite.
             enabled = false;
+            return;
         }
 
         StartCoroutine(RandomFlash());

@@ -58,10 +58,10 @@ public class TextMeshContentSelector : MonoBehaviour
         int fontSize = 0;
         float fontSizeMod = 0;
         // The name is expected to end in "_modifier_size"; e.g. "Font_1.5_20" gives 20 * 1.5 = 30.
-        // With only one part, the modifier lookup indexes past the start of the array.
+        // With only one part there is no modifier.
         if (int.TryParse(fontParams[fontParams.Length - 1], out fontSize))
         {
-            if (float.TryParse(fontParams[fontParams.Length - 2], out fontSizeMod))
+            if (fontParams.Length > 1 && float.TryParse(fontParams[fontParams.Length - 2], out fontSizeMod))
             {
                 m_fontSize = fontSize * fontSizeMod;
             }

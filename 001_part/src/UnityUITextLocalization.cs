@@ -9,9 +9,8 @@ public class UnityUITextLocalization : MonoBehaviour {
 	void Start ()
 	{
 		Text cmp = GetComponent<Text>();
-		// An empty serialized string is not null, so the label text is used as the key only when
-		// textKey is null.
-		if(textKey == null)
+		// Without a key (an empty serialized string too) the label text is the key.
+		if(string.IsNullOrEmpty(textKey))
 		{
 			textKey = cmp.text;
 		}
