@@ -1,4 +1,4 @@
-// The cross-promotion library (part 002) used on its own: the promo host is pointed at the local
+// The cross-promotion library used on its own: the promo host is pointed at the local
 // server stand-in, the client behaviour is downloaded and stored, and a popup is asked for.
 using RenmeRia;
 using UnityEngine;

@@ -2,7 +2,7 @@ using RenmeRia;
 using UnityEngine;
 using Xunit;
 
-// The cross-promotion library (part 002), used as its example does.
+// The cross-promotion library, used as its example does.
 public class CrossPromoTests
 {
 	private const string c_newsKey = "RDWebManager_news_lastNewsUpdateDate";
