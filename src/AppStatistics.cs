@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class AppStatistics : MonoBehaviour {
 	
-	float time = 0f;
+	float m_nextLogTime = 0f;
 
 	// Use this for initialization
 	void Start () {	
@@ -26,8 +26,8 @@ public class AppStatistics : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// The first pass runs on the first frame because time starts at 0.
-		if ( Time.time > time )
+		// The first pass runs on the first frame because m_nextLogTime starts at 0.
+		if ( Time.time > m_nextLogTime )
 		{
 			Object[] allObjects = Object.FindObjectsOfType(typeof(GameObject));
 			
@@ -39,7 +39,7 @@ public class AppStatistics : MonoBehaviour {
 				}
 			}
 			
-			time = Time.time + 30f;
+			m_nextLogTime = Time.time + 30f;
 		}
 	}
 }

@@ -166,11 +166,11 @@ public class CSE_SpeechBubble : CSE_Base
 		// Checks again when the array is empty, so a bubble with no renderers rescans every time.
 		if (s_speechBubbleMaterials == null || s_speechBubbleMaterials.Length < 1)
 		{
-			Renderer[] r = s_speechBubble.GetComponentsInChildren<Renderer>();
-			s_speechBubbleMaterials = new Material[r.Length];
-			for (int i = 0; i < r.Length; i ++)
+			Renderer[] renderers = s_speechBubble.GetComponentsInChildren<Renderer>();
+			s_speechBubbleMaterials = new Material[renderers.Length];
+			for (int i = 0; i < renderers.Length; i ++)
 			{
-				s_speechBubbleMaterials[i] = r[i].sharedMaterial;
+				s_speechBubbleMaterials[i] = renderers[i].sharedMaterial;
 			}
 		}
 		

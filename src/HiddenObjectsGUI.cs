@@ -26,12 +26,12 @@ public class HiddenObjectsGUI : MiniGameGUI
 	/// Initialize guards itself, so calling it on every progress event only sets up the icon lists
 	/// on the first call.
 	/// </summary>
-	public override void SetProgress(int progress, int eventParam)
+	public override void SetProgress(int progressIndex, int iconIndex)
 	{
 		// Initialize guards itself, so calling it on every progress event only sets up the icon
 		// lists on the first call.
 		Initialize();
 		
-		UpdateIcon(progress, eventParam);
+		UpdateIcon(progressIndex, iconIndex);
 	}
 }

@@ -334,11 +334,11 @@ public class InputManager : MonoBehaviour
             GameObject go = GameObject.FindGameObjectWithTag("QuitAppGUI");
             if (go != null)
             {
-                QuitAppGUI bm = go.GetComponent<QuitAppGUI>();
-                if (bm != null)
+                QuitAppGUI quitGUI = go.GetComponent<QuitAppGUI>();
+                if (quitGUI != null)
                 {
                     SoundManager.PlayClickSound(SoundManager.ClickSound.Default);
-                    bm.ShowQuitDialog();
+                    quitGUI.ShowQuitDialog();
                 }
             }
         }
@@ -760,13 +760,13 @@ public class InputManager : MonoBehaviour
             Collider c = hit.collider;
             if (c != null)
             {
-                Interactor i = c.GetComponent(typeof(Interactor)) as Interactor;
-                if (i != null)
+                Interactor interactor = c.GetComponent(typeof(Interactor)) as Interactor;
+                if (interactor != null)
                 {
                     s_lastEventX = hit.point.x;
                     s_lastEventY = hit.point.y;
                     s_lastEventZ = hit.point.z;
-                    return i;
+                    return interactor;
                 }
             }
         }

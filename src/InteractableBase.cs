@@ -71,9 +71,9 @@ public abstract class Interactable : InteractionBase
     public bool CheckSyncronizedInteractables()
     {
         // Any target that is not ready drops the trigger. It is not queued or retried.
-        foreach(Interactable ready in m_OnlyWhenReady)
+        foreach(Interactable interactable in m_OnlyWhenReady)
         {
-            if (!ready.IsReady)
+            if (!interactable.IsReady)
             {
                 return false;
             }
@@ -199,7 +199,7 @@ public abstract class Interactable : InteractionBase
     }
 
 //--------------------------------------------------------------------------------------------
-    protected IEnumerator DelayedTrigger(Interactable target, float delay, int param, PlayOnTrigger pot, int traceDepth)
+    protected IEnumerator DelayedTrigger(Interactable target, float delay, int param, PlayOnTrigger playMode, int traceDepth)
     {
         // For example, with A triggering B and B triggering C, all undelayed and starting at depth
         // 0, B runs at 1 and C at 2. At 20, the trigger is dropped and only the editor warns.
@@ -215,14 +215,14 @@ public abstract class Interactable : InteractionBase
                     // positive delay is not cut off by c_maxTraceDepth.
                     traceDepth = 1;
                 }
-                if ((pot & PlayOnTrigger.Play) == PlayOnTrigger.Play) target.InteractablePlay(param, traceDepth + 1);
-                if ((pot & PlayOnTrigger.Stop) == PlayOnTrigger.Stop) target.InteractableStop(traceDepth + 1);
-                if ((pot & PlayOnTrigger.Reset) == PlayOnTrigger.Reset) target.InteractableReset(traceDepth + 1);
+                if ((playMode & PlayOnTrigger.Play) == PlayOnTrigger.Play) target.InteractablePlay(param, traceDepth + 1);
+                if ((playMode & PlayOnTrigger.Stop) == PlayOnTrigger.Stop) target.InteractableStop(traceDepth + 1);
+                if ((playMode & PlayOnTrigger.Reset) == PlayOnTrigger.Reset) target.InteractableReset(traceDepth + 1);
             }
         }
         else if (Application.isEditor)
             Debug.LogWarning(Helper.GetDebugFrame() + " --- TRACE DEPTH REACHED: " + traceDepth + " (" +
-                m_name + " -> " + pot + "(1 play, 2 stop, 4 reset) "+ " -> " + target.m_name + ")", this);
+                m_name + " -> " + playMode + "(1 play, 2 stop, 4 reset) "+ " -> " + target.m_name + ")", this);
     }
 
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class LocaCSVParser : MonoBehaviour {
 	[SerializeField]
 	private TextAsset CSVFile;
-	private char textSeparator = '"';
+	private char quoteChar = '"';
 	private LocaLanguage activeLanguage;
 	private Dictionary<string, string> currentLanguageSet;
 	
@@ -27,13 +27,13 @@ public class LocaCSVParser : MonoBehaviour {
 		string csvRawText = CSVFile.text;
 
 		localization = new Dictionary< string, Dictionary<string, string> >();
-		List<string[]> tempLanguages = GetLines(csvRawText);
-		for(int j = 1; j < tempLanguages[0].Length; j++)
+		List<string[]> lines = GetLines(csvRawText);
+		for(int j = 1; j < lines[0].Length; j++)
 		{
 			Dictionary<string, string> key_str_dictionary = new Dictionary<string, string>();
-			for(int i = 2; i < tempLanguages.Count; i++)
+			for(int i = 2; i < lines.Count; i++)
 			{
-				string[] curSplitEntry = tempLanguages[i];
+				string[] curSplitEntry = lines[i];
 
 				// Line breaks are stripped from keys only, not from text. A duplicate key throws
 				// on Add, and a row shorter than the header throws on index j.
@@ -41,7 +41,7 @@ public class LocaCSVParser : MonoBehaviour {
 			}
 			// A language code repeated in row 1 throws here, and every call rebuilds all languages
 			// from scratch.
-			localization.Add(tempLanguages[1][j], key_str_dictionary);
+			localization.Add(lines[1][j], key_str_dictionary);
 		}
 	}
 
@@ -125,7 +125,7 @@ public class LocaCSVParser : MonoBehaviour {
 
 		for (int i = 0; i < csvContent.Length; ++i) 
 		{
-			if(csvContent[i] == textSeparator) 
+			if(csvContent[i] == quoteChar) 
 			{
 				isInsideQuote = !isInsideQuote;
 			}

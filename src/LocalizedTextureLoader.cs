@@ -41,11 +41,11 @@ public class LocalizedTextureLoader : MonoBehaviour {
 		}
 	}
 
-	Texture2D LoadTexture(string name, string langToken)
+	Texture2D LoadTexture(string baseName, string langToken)
 	{
 		// Only the "_XX" placeholder is replaced; a name without it loads the same file for every
 		// language.
-		string langName = name.Replace("_XX", "_" + langToken);
-		return Resources.Load(s_resourcePath + langName, typeof(Texture2D)) as Texture2D;
+		string fileName = baseName.Replace("_XX", "_" + langToken);
+		return Resources.Load(s_resourcePath + fileName, typeof(Texture2D)) as Texture2D;
 	}
 }

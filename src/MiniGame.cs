@@ -131,11 +131,11 @@ public abstract class MiniGame : MonoBehaviour
 		}
 		else
 		{
-			int curRewardLevel = PlayerPrefs.GetInt(m_miniGameID + "_unlockLevel", 0);
+			int storedUnlockLevel = PlayerPrefs.GetInt(m_miniGameID + "_unlockLevel", 0);
 			
 			// Unlocks the next level, capped at the last icon position and never lowered. With
 			// launch 1, 4 positions and a stored 0, the stored value becomes 2.
-			int unlockLevel = Mathf.Max(curRewardLevel, Mathf.Min(m_iconPositions.Length-1, m_launchParameter + 1));
+			int unlockLevel = Mathf.Max(storedUnlockLevel, Mathf.Min(m_iconPositions.Length-1, m_launchParameter + 1));
 			Debug.Log("Storing player progress: "+unlockLevel);
 			PlayerPrefs.SetInt(m_miniGameID + "_unlockLevel", unlockLevel);
 		}

@@ -105,7 +105,7 @@ public abstract class MiniGameGUI : MonoBehaviour
 		TutorialManager.UserCancelledTutorial();
 	}
 	
-	public virtual void SetProgress(int progress, int eventParam)
+	public virtual void SetProgress(int progressIndex, int iconIndex)
 	{
 		Debug.Log("not implemented...... ");
 	}

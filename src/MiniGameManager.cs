@@ -455,9 +455,9 @@ public class MiniGameManager : MonoBehaviour {
 				m_lastMiniGameEndTime = Time.time;
 			}
 			
-			MiniGamePlaceholder currentMiniGame = FindMiniGame (m_currentMiniGame.m_miniGameID);
-			if (currentMiniGame != null) {
-				SceneBundleManager.UnloadGameBundle(currentMiniGame, 1.5f);
+			MiniGamePlaceholder currentPlaceholder = FindMiniGame (m_currentMiniGame.m_miniGameID);
+			if (currentPlaceholder != null) {
+				SceneBundleManager.UnloadGameBundle(currentPlaceholder, 1.5f);
 			}
 
 			// re-init others...
@@ -486,14 +486,14 @@ public class MiniGameManager : MonoBehaviour {
 
 	//load all miniGame launcher icons to suit placeholder
 	private void CreateMiniGameLaunchIcon(MiniGamePlaceholder placeholder) {
-		string iconPathInBundle = "Prefabs/MiniGameClickableIcon";
+		string iconResourcePath = "Prefabs/MiniGameClickableIcon";
 		
 		if(placeholder != null) {
 			GameObject icon_prefab = null;
 			GameObject instantiatedIcon = null;
 
 			try {
-				icon_prefab = (GameObject) Resources.Load(iconPathInBundle, typeof(GameObject));
+				icon_prefab = (GameObject) Resources.Load(iconResourcePath, typeof(GameObject));
 			} catch { }
 			
 			if(icon_prefab == null) {
@@ -516,7 +516,7 @@ public class MiniGameManager : MonoBehaviour {
 					instantiatedIcon.transform.parent = transform;
 					instantiatedIcon.transform.position = placeholder.m_iconPositions[j];
 				} else {
-					Debug.LogError("Unable to load icon prefab from: " + iconPathInBundle);
+					Debug.LogError("Unable to load icon prefab from: " + iconResourcePath);
 				}
 				
 				placeholder.m_iconGO[j] = instantiatedIcon;

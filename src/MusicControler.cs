@@ -14,7 +14,7 @@ public class MusicControler: MonoBehaviour {
 	private float m_currentVolume = 1.0f;
 	
 	private float m_stopTime;
-	private bool m_hasBeedFadedOut;
+	private bool m_hasBeenFadedOut;
 	
 	public void RestartMusic(string message) {
 		m_audio.Stop();
@@ -63,12 +63,12 @@ public class MusicControler: MonoBehaviour {
 		
 		// Resume from where the last fade-out stopped unless a reset is asked for; with reset the
 		// track restarts at 0.
-		if(m_hasBeedFadedOut && !reset) {
+		if(m_hasBeenFadedOut && !reset) {
 			m_audio.time  		= m_stopTime;
-			m_hasBeedFadedOut	= false;
+			m_hasBeenFadedOut	= false;
 		} else if(reset) {
 			m_audio.time  = 0.0f;
-			m_hasBeedFadedOut	= false;
+			m_hasBeenFadedOut	= false;
 		}
 		
 		if (!m_audio.isPlaying) {
@@ -96,7 +96,7 @@ public class MusicControler: MonoBehaviour {
 		// Remember the play position before disabling, because disabling the AudioSource stops
 		// playback.
 		m_stopTime	= m_audio.time;
-		m_hasBeedFadedOut = true;
+		m_hasBeenFadedOut = true;
 		
 		m_audio.enabled 	= false;
 		

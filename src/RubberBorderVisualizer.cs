@@ -91,19 +91,19 @@ public class RubberBorderVisualizer : MonoBehaviour
 			
 			// Placed 0.1 beyond the near plane so the quads are not clipped; the half extents come
 			// from the horizontal and vertical FOV at that depth.
-			float NCP 		= cam.nearClipPlane + 0.1f;
-			float halfWidthX = NCP * Mathf.Tan(Mathf.Deg2Rad * 0.5f *  Helper.v2hFOV(cam.fieldOfView, Screen.width, Screen.height));
-			float halfWidthY = NCP * Mathf.Tan(Mathf.Deg2Rad * 0.5f * cam.fieldOfView);
+			float quadDistance 		= cam.nearClipPlane + 0.1f;
+			float halfWidthX = quadDistance * Mathf.Tan(Mathf.Deg2Rad * 0.5f *  Helper.v2hFOV(cam.fieldOfView, Screen.width, Screen.height));
+			float halfWidthY = quadDistance * Mathf.Tan(Mathf.Deg2Rad * 0.5f * cam.fieldOfView);
 			
 			// Full border depth is 90% of the vertical half extent.
 			m_height		= halfWidthY * s_sizeScale;
 			m_widthX		= halfWidthX * 2.0f;
 			m_widthY		= halfWidthY * 2.0f;
 			
-			m_localPosLeft 		= new Vector3(-halfWidthX + m_height * 0.5f, 0, NCP);
-			m_localPosRight 	= new Vector3(+halfWidthX - m_height * 0.5f, 0, NCP);
-			m_localPosTop 		= new Vector3(0, +halfWidthY - m_height * 0.5f, NCP);
-			m_localPosBottom 	= new Vector3(0, -halfWidthY + m_height * 0.5f, NCP);
+			m_localPosLeft 		= new Vector3(-halfWidthX + m_height * 0.5f, 0, quadDistance);
+			m_localPosRight 	= new Vector3(+halfWidthX - m_height * 0.5f, 0, quadDistance);
+			m_localPosTop 		= new Vector3(0, +halfWidthY - m_height * 0.5f, quadDistance);
+			m_localPosBottom 	= new Vector3(0, -halfWidthY + m_height * 0.5f, quadDistance);
 
 			
 			m_borderLeft.transform.localPosition 	= m_localPosLeft;

@@ -26,17 +26,17 @@ public class RuntimeTextureCheck : MonoBehaviour
 		
 		
 		// Rows are 20 pixels apart from y 55, so only about 17 formats fit in the 400-pixel box.
-		Dictionary<string, int>.Enumerator tit = m_formatCount.GetEnumerator();
+		Dictionary<string, int>.Enumerator formatEnumerator = m_formatCount.GetEnumerator();
 		
 		int i = 0;
-		while( tit.MoveNext() )
+		while( formatEnumerator.MoveNext() )
 		{
 			// Formats whose name contains these markers are drawn in red.
 			if (
-			tit.Current.Key.Contains("DXT5")
-			|| tit.Current.Key.Contains("PVRTC")
-			|| tit.Current.Key.Contains("ATC")
-			|| tit.Current.Key.Contains("ETC"))
+			formatEnumerator.Current.Key.Contains("DXT5")
+			|| formatEnumerator.Current.Key.Contains("PVRTC")
+			|| formatEnumerator.Current.Key.Contains("ATC")
+			|| formatEnumerator.Current.Key.Contains("ETC"))
 			{
 				GUI.color = Color.red;
 			}
@@ -44,7 +44,7 @@ public class RuntimeTextureCheck : MonoBehaviour
 			{
 				GUI.color = Color.white;
 			}
-			GUI.Label(new Rect(10f, 55 + (i* 20), 390f, 20f), tit.Current.Key + ": " + tit.Current.Value + "\n");
+			GUI.Label(new Rect(10f, 55 + (i* 20), 390f, 20f), formatEnumerator.Current.Key + ": " + formatEnumerator.Current.Value + "\n");
 			i++;
 		}
 		GUI.color = Color.white;
@@ -53,16 +53,16 @@ public class RuntimeTextureCheck : MonoBehaviour
 	void CheckTextures()
 	{
 		m_formatCount = new Dictionary<string, int>();
-		Object[] rend = FindSceneObjectsOfType(typeof(Renderer));
+		Object[] renderers = FindSceneObjectsOfType(typeof(Renderer));
 		
-		for(int i=0; i<rend.Length; ++i)
+		for(int i=0; i<renderers.Length; ++i)
 		{
-			if(rend[i] != null && ((Renderer)rend[i]).sharedMaterial != null)
+			if(renderers[i] != null && ((Renderer)renderers[i]).sharedMaterial != null)
 			{
 				// cast to Texture and call CheckTextureFormat
-				CheckTextureFormat(((Renderer)rend[i]).sharedMaterial.mainTexture);
+				CheckTextureFormat(((Renderer)renderers[i]).sharedMaterial.mainTexture);
 				// Also counts a second texture named _AlphaTex when the material has one.
-				CheckTextureFormat(((Renderer)rend[i]).sharedMaterial.GetTexture("_AlphaTex"));
+				CheckTextureFormat(((Renderer)renderers[i]).sharedMaterial.GetTexture("_AlphaTex"));
 			}
 		}
 	}

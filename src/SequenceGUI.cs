@@ -25,10 +25,10 @@ public class SequenceGUI : MiniGameGUI
 	/// <summary>
 	/// Initialize guards itself, so only the first progress call sets up the icon lists.
 	/// </summary>
-	public override void SetProgress(int progress, int eventParam)
+	public override void SetProgress(int progressIndex, int iconIndex)
 	{
 		Initialize();
 		
-		UpdateIcon(progress, eventParam);
+		UpdateIcon(progressIndex, iconIndex);
 	}
 }

@@ -18,9 +18,9 @@ public class SetBookPromoContentWidth : MonoBehaviour
 
 		// Set width of container to reference screen width multiplied by amount of children
 		int childCount = this.transform.childCount;
-		RectTransform transform = GetComponent<RectTransform>();
+		RectTransform rectTransform = GetComponent<RectTransform>();
 		// For example, a reference width of 1024 with 4 children gives 4096.
-		transform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, refScreenWidth * childCount);
+		rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, refScreenWidth * childCount);
 
 		// Make sure child sprites fit in the current screen restraints
 		// Calc aspect ratio and use it in boardContent,
@@ -28,7 +28,7 @@ public class SetBookPromoContentWidth : MonoBehaviour
 		if ( childCount > 0 )
 		{
 			// The aspect comes from the first child only, so all children are sized the same.
-			RectTransform childTransform = transform.GetChild(0).GetComponent<RectTransform>();
+			RectTransform childTransform = rectTransform.GetChild(0).GetComponent<RectTransform>();
 			Image content = childTransform.GetComponent<Image>();
 
 			float childAspect = 1f;
@@ -64,7 +64,7 @@ public class SetBookPromoContentWidth : MonoBehaviour
 			int paddingTop = Mathf.RoundToInt((refScreenHeight-childHeight)*0.5f);
 			for( int i=0; i<childCount; i++ )
 			{
-				childTransform = transform.GetChild(i).GetComponent<RectTransform>();
+				childTransform = rectTransform.GetChild(i).GetComponent<RectTransform>();
 
 				if ( childTransform != null )
 				{

@@ -11,8 +11,8 @@ public class SetMipMapBias : MonoBehaviour {
 	void Awake() 
 	{
 		// Negative bias makes mip selection sharper.
-		Component[] renderer = gameObject.GetComponentsInChildren(typeof(Renderer));
-		foreach (Renderer r in renderer) 
+		Component[] renderers = gameObject.GetComponentsInChildren(typeof(Renderer));
+		foreach (Renderer r in renderers) 
 		{
 			if(r.sharedMaterial != null && r.sharedMaterial.mainTexture != null)
 			{

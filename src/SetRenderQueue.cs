@@ -37,32 +37,32 @@ public class SetRenderQueue : MonoBehaviour
         public bool transparent;
         public bool gui;
     }
-    private static List<DepthSortedMaterial> s_shaderList;
+    private static List<DepthSortedMaterial> s_materialList;
     public bool m_isGUI;
     public bool m_isTransparent = true;
     public Queue m_renderQueue;
 
-    private Material m;
+    private Material m_material;
 
 
     //this function clears the static list so if we enter a new level, all materials need to be regenerated
     public static void ClearMaterials ()
     {
-        if (s_shaderList != null)
+        if (s_materialList != null)
         {
-            foreach (DepthSortedMaterial d in s_shaderList)
+            foreach (DepthSortedMaterial d in s_materialList)
             {
                 d.sharedMat = null;
             }
-            s_shaderList.Clear();
+            s_materialList.Clear();
         }
     }
 
     void Awake ()
     {
-        if (s_shaderList == null)
+        if (s_materialList == null)
         {
-            s_shaderList = new List<DepthSortedMaterial>();
+            s_materialList = new List<DepthSortedMaterial>();
         }
     }
 
@@ -71,16 +71,16 @@ public class SetRenderQueue : MonoBehaviour
     {
 		if (this.renderer != null && this.renderer.material != null)
 		{
-            m = this.renderer.sharedMaterial;
+            m_material = this.renderer.sharedMaterial;
 
 			//search for the material in the static list
-			DepthSortedMaterial find = s_shaderList.Find(new Predicate<DepthSortedMaterial>(FindMatch));
+			DepthSortedMaterial match = s_materialList.Find(new Predicate<DepthSortedMaterial>(FindMatch));
 			// Reusing an entry keeps objects with the same material and queue settings on one
 			// material instance.
-			if (find != null)
+			if (match != null)
             {
 				//if we already create the new one with the same attributes, reuse it
-				this.renderer.sharedMaterial = find.sharedMat;
+				this.renderer.sharedMaterial = match.sharedMat;
 			}
             else
             {
@@ -100,38 +100,38 @@ public class SetRenderQueue : MonoBehaviour
 				// end up with the same suffix.
 				newMat.sharedMat.name += "_RQ" + UnityEngine.Random.Range(0, 10000).ToString("00000");
 
-                s_shaderList.Add(newMat);
+                s_materialList.Add(newMat);
             }
         }
     }
 	
 	//this function just compares if the shared material of the list items would be equal with the current material
-	private bool FindMatch(DepthSortedMaterial dds)
+	private bool FindMatch(DepthSortedMaterial entry)
     {
 
 		// With no current material nothing can match, and Start then registers a new entry.
-		if (m == null) {
+		if (m_material == null) {
 			return false;
 		}
-		if (dds.sharedMat == null) {
+		if (entry.sharedMat == null) {
 			return false;
 		}
-		if(dds.queue != m_renderQueue) {
+		if(entry.queue != m_renderQueue) {
 			return false;
 		}
-		if(dds.transparent != m_isTransparent) {
+		if(entry.transparent != m_isTransparent) {
 			return false;
 		}
-		if(dds.gui != m_isGUI) {
+		if(entry.gui != m_isGUI) {
 			return false;
 		}
-		if(dds.sharedMat.shader != m.shader) {
+		if(entry.sharedMat.shader != m_material.shader) {
 			return false;
 		}
-		if(dds.sharedMat.mainTexture != m.mainTexture) {
+		if(entry.sharedMat.mainTexture != m_material.mainTexture) {
 			return false;
 		}
-		if(dds.sharedMat.color != m.color) {
+		if(entry.sharedMat.color != m_material.color) {
 			return false;
 		}
 

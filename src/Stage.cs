@@ -111,10 +111,10 @@ public abstract class Stage : MonoBehaviour
         // The state is captured before any change so the click can play while audio is still on.
         // Turning on: audio is enabled first, then the click plays. Turning off: the click plays
         // first, then audio is disabled.
-        bool tmpState = SoundManager.GlobalAudioState;
+        bool audioWasOn = SoundManager.GlobalAudioState;
 
         //This shouldnt be necessary... but is required for correct learningtest detection mechanism in spanish games, dont ask...
-        if (tmpState == false)
+        if (audioWasOn == false)
         {
             SoundManager.ToggleGlobalAudioState();
         }
@@ -124,7 +124,7 @@ public abstract class Stage : MonoBehaviour
             SoundManager.PlayClickSound(SoundManager.ClickSound.Menu);
         }
 
-        if (tmpState == true)
+        if (audioWasOn == true)
         {
             SoundManager.ToggleGlobalAudioState();
         }

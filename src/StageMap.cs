@@ -81,9 +81,9 @@ public class StageMap : Stage
 		if (!m_promoScreenOpen && !QuitAppGUI.IsVisible && RequestInputBlock(0.5f))
 		{
             // The banner is optional; a missing one costs only the half-second block.
-            PromoBanner promoScreen = FindObjectOfType<PromoBanner>();
-			if (promoScreen != null)
-				promoScreen.UpdateClicked();
+            PromoBanner promoBanner = FindObjectOfType<PromoBanner>();
+			if (promoBanner != null)
+				promoBanner.UpdateClicked();
 		}
 	}
     //-------------------------------------------------------------------------

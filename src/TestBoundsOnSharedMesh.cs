@@ -11,9 +11,9 @@ public class TestBoundsOnSharedMesh : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		Component[] comp = gameObject.GetComponentsInChildren(typeof(MeshCollider));
+		Component[] meshColliders = gameObject.GetComponentsInChildren(typeof(MeshCollider));
 		
-		foreach( MeshCollider mc in comp)
+		foreach( MeshCollider mc in meshColliders)
 		{
 			// Starts at the object's position with zero size, so the origin is always inside the
 			// box even when the mesh is elsewhere.

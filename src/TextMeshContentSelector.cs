@@ -23,23 +23,23 @@ public class TextMeshContentSelector : MonoBehaviour
         // This is set first so that Start does not initialize again and overwrite a string set
         // through code.
         m_isInitializedManually = true;
-        TextMesh text = GetComponent<TextMesh>();
+        TextMesh textMesh = GetComponent<TextMesh>();
 
-        if (text != null)
+        if (textMesh != null)
         {
-            text.text = LocaStringProvider.GetLocalizedString(stringID);
+            textMesh.text = LocaStringProvider.GetLocalizedString(stringID);
             // You should always use font classes, so you have a centerlized unified style for texts
-            FontManager.SetFont(ref text, m_fontClass);
-            DetectFontSize(text);
+            FontManager.SetFont(ref textMesh, m_fontClass);
+            DetectFontSize(textMesh);
 
 
             // The offset is a fixed 0.1 whenever any font size was detected, and 0 otherwise; the
             // size value itself is not used.
-            float fac = m_fontSize == 0 ? 0 : 0.1f;
-            fac *= m_customOffsetScaleFactor;
+            float offset = m_fontSize == 0 ? 0 : 0.1f;
+            offset *= m_customOffsetScaleFactor;
             // if the newly assigned font has a different size (which is the case surprisingly often)
             // we update the offset here. 
-            transform.localPosition = m_localPos + Vector3.up * fac;
+            transform.localPosition = m_localPos + Vector3.up * offset;
 
 
         }

@@ -8,12 +8,12 @@ public class UnityUITextLocalization : MonoBehaviour {
 	
 	void Start ()
 	{
-		Text cmp = GetComponent<Text>();
+		Text label = GetComponent<Text>();
 		// Without a key (an empty serialized string too) the label text is the key.
 		if(string.IsNullOrEmpty(textKey))
 		{
-			textKey = cmp.text;
+			textKey = label.text;
 		}
-		cmp.text = LocaStringProvider.GetLocalizedString(textKey);
+		label.text = LocaStringProvider.GetLocalizedString(textKey);
 	}
 }
