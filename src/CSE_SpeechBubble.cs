@@ -52,11 +52,9 @@ public class CSE_SpeechBubble : CSE_Base
 			{
 				s_speechBubble.transform.position = this.m_trTarget.position;
 
-				Vector3 lS = s_speechBubbleScale;
-				Vector3 tS = this.m_trTarget.localScale;
 				// Scales the bubble as built by the target's scale; a target at (2,2,1) on a bubble
 				// at (1,1,1) gives (2,2,1), however often it runs.
-				s_speechBubble.transform.localScale = Vector3.Scale(lS, tS);
+				s_speechBubble.transform.localScale = Vector3.Scale(s_speechBubbleScale, this.m_trTarget.localScale);
 			}
 			
 			if(s_speechText != null)

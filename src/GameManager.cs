@@ -575,11 +575,9 @@ public class GameManager : MonoBehaviour
                                           gameObject,
                                           onShortestPath ? 0.0f : pinchOffset,
                                           0.0f, null, 0.0f, 1.0f,
-                                          new Vector3(Camera.main.transform.position.x,
-                                                      Camera.main.transform.position.y,
-                                                      Camera.main.transform.position.z),
+                                          Camera.main.transform.position,
                                           Vector3.zero,
-                                          onShortestPath ? true : false);
+                                          onShortestPath);
         SoundManager.PlayCameraSound(0.1f);
         SoundManager.MusicFadeIn(m_currentStage.m_cameraLeaveAnimDuration * shortFactor, true);
         SoundManager.VolumeGlobalFadeOut(m_currentStage.m_cameraLeaveAnimDuration * shortFactor * 0.5f);
@@ -611,7 +609,7 @@ public class GameManager : MonoBehaviour
             yield return null;
             // The menu was kept inactive, so switching back brings it back, and the camera returns
             // to the position saved on leaving.
-            GameObject newStage = m_stageLoader.SwitchStage( firstStageName );
+            m_stageLoader.SwitchStage( firstStageName );
             CameraMenuPosition.RestoreLastPosition();
             m_currentTransition.RestoreTransform(); //Restore world transform
             yield return null;

@@ -28,8 +28,6 @@ public class HiddenObjectsGUI : MiniGameGUI
 	/// </summary>
 	public override void SetProgress(int progressIndex, int iconIndex)
 	{
-		// Initialize guards itself, so calling it on every progress event only sets up the icon
-		// lists on the first call.
 		Initialize();
 		
 		UpdateIcon(progressIndex, iconIndex);

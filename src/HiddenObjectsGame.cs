@@ -49,7 +49,7 @@ public class HiddenObjectsGame : MiniGame
 	
 	private IEnumerator OutroSequence()
 	{
-		((HiddenObjectsGUI)m_gui).BounceIcons();
+		m_gui.BounceIcons();
 		
 		yield return new WaitForSeconds(1.5f);
 		
@@ -120,7 +120,7 @@ public class HiddenObjectsGame : MiniGame
 		// only after it.
 		base.Initialize();
 		
-		((HiddenObjectsGUI)m_gui).AddIconShadows(m_maxProgress);
+		m_gui.AddIconShadows(m_maxProgress);
 	}
 	
 	protected override int GetCutsceneWinParameter()

@@ -8,58 +8,58 @@ public static class LanguageConverter
 	/// </summary>
 	public static LocaLanguage System2Loca(SystemLanguage input)
 	{
-		LocaLanguage returnLanguage = (LocaLanguage) LocaLanguageLong.English;
+		LocaLanguage returnLanguage = LocaLanguageLong.English;
 		
 		switch (input)
 		{
 		case SystemLanguage.Chinese:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Chinese;
+			returnLanguage = LocaLanguageLong.Chinese;
 			break;
 		case SystemLanguage.Danish:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Danish;
+			returnLanguage = LocaLanguageLong.Danish;
 			break;
 		case SystemLanguage.Dutch:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Dutch;
+			returnLanguage = LocaLanguageLong.Dutch;
 			break;
 		case SystemLanguage.English:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.English;
+			returnLanguage = LocaLanguageLong.English;
 			break;
 		case SystemLanguage.French:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.French;
+			returnLanguage = LocaLanguageLong.French;
 			break;
 		case SystemLanguage.German:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.German;
+			returnLanguage = LocaLanguageLong.German;
 			break;
 		case SystemLanguage.Greek:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Greek;
+			returnLanguage = LocaLanguageLong.Greek;
 			break;
 		case SystemLanguage.Italian:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Italian;
+			returnLanguage = LocaLanguageLong.Italian;
 			break;
 		case SystemLanguage.Japanese:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Japanese;
+			returnLanguage = LocaLanguageLong.Japanese;
 			break;
 		case SystemLanguage.Korean:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Korean;
+			returnLanguage = LocaLanguageLong.Korean;
 			break;
 		case SystemLanguage.Polish:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Polish;
+			returnLanguage = LocaLanguageLong.Polish;
 			break;
 		case SystemLanguage.Portuguese:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Portuguese;
+			returnLanguage = LocaLanguageLong.Portuguese;
 			break;
 		case SystemLanguage.Russian:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Russian;
+			returnLanguage = LocaLanguageLong.Russian;
 			break;
 		// SerboCroatian maps to Portuguese_Brasil, not to a Serbian or Croatian entry.
 		case SystemLanguage.SerboCroatian:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Portuguese_Brasil;
+			returnLanguage = LocaLanguageLong.Portuguese_Brasil;
 			break;
 		case SystemLanguage.Spanish:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Spanish;
+			returnLanguage = LocaLanguageLong.Spanish;
 			break;
 		case SystemLanguage.Swedish:
-			returnLanguage = (LocaLanguage) LocaLanguageLong.Swedish;
+			returnLanguage = LocaLanguageLong.Swedish;
 			break;
 		default:
 			Debug.LogError("ERROR CONVERTING SYSTEMLANGUAGE...");

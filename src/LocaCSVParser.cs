@@ -131,8 +131,7 @@ public class LocaCSVParser : MonoBehaviour {
 			}
 			else if (csvContent[i] == '\n' && !isInsideQuote)
 			{
-				string[] tempStrings = currentString.Split('\t');
-				returnList.Add(tempStrings);
+				returnList.Add(currentString.Split('\t'));
 				currentString = string.Empty;
 			}
 			else if(csvContent[i] == '\r' && (i+1 < csvContent.Length) && !isInsideQuote)
@@ -140,8 +139,7 @@ public class LocaCSVParser : MonoBehaviour {
 				if(csvContent[i+1] != '\n')
 				{
 					//Found single \r line return, need to process line!
-					string[] tempStrings = currentString.Split('\t');
-					returnList.Add(tempStrings);
+					returnList.Add(currentString.Split('\t'));
 					currentString = string.Empty;
 				}
 			}

@@ -112,12 +112,10 @@ public class LocaLanguage : IEquatable<LocaLanguage>
 	/// </summary>
 	public static implicit operator LocaLanguage(LocaLanguageShort l) // cast from LocaLanguageShort
 	{
-		var n = new LocaLanguage()
+		return new LocaLanguage()
 		{
 			languageIndex = (int)l,
 		};
-		
-		return n;
 	}
 
 	/// <summary>
@@ -125,12 +123,10 @@ public class LocaLanguage : IEquatable<LocaLanguage>
 	/// </summary>
 	public static implicit operator LocaLanguage(LocaLanguageLong l) // cast from LocaLanguageLong
 	{
-		var n = new LocaLanguage()
+		return new LocaLanguage()
 		{
 			languageIndex = (int)l,
 		};
-		
-		return n;
 	}
 
 	/// <summary>

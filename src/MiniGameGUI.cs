@@ -163,7 +163,7 @@ public abstract class MiniGameGUI : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		
 		// Spreads the bounces over about half a second; with 4 icons each waits 0.5 / 5 = 0.1 s.
-		float waitTime = 0.5f / ((float) m_iconInstances.Count + 1);
+		float waitTime = 0.5f / (m_iconInstances.Count + 1);
 		foreach(GameObject go in m_iconInstances)
 		{
 			if (go != null)

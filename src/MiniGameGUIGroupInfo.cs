@@ -52,10 +52,10 @@ public class MiniGameGUIGroupInfo : MonoBehaviour
 		float rowMargin = m_height;
 		if(rowCount>1)
 		{
-			rowMargin = m_height / ((float)rowCount-1);
+			rowMargin = m_height / (rowCount-1);
 		}
 		// Centers the rows vertically: 2 rows at height 2 give startY = 1.
-		float startY = (((float)rowCount-1)*rowMargin) * 0.5f;
+		float startY = ((rowCount-1)*rowMargin) * 0.5f;
 		
 		float scale = m_smallScale;
 		// Fewer than 5 elements get the large scale and 25% wider spacing.

@@ -118,7 +118,7 @@ public class MiniGameManager : MonoBehaviour {
 				}
 
 				// When there is no minigame active, show the launch icon
-				if(s_instance.m_currentMiniGame == null && s_instance.m_currentMiniGame == null) {
+				if(s_instance.m_currentMiniGame == null) {
 					foreach (InteractableMiniGameLauncher launcher in s_instance.m_launcher) {
 						launcher.ShowAndEnable(true);
 					}
@@ -274,8 +274,7 @@ public class MiniGameManager : MonoBehaviour {
 	//reload all registered minigames from scene
 	static public void Editor_UpdateAllMiniGamesList() {
 		if(FindInstance()) {
-			MiniGame[] list = (MiniGame[]) FindSceneObjectsOfType(typeof(MiniGame));
-			s_instance.m_editorAllMiniGames = list;
+			s_instance.m_editorAllMiniGames = (MiniGame[]) FindSceneObjectsOfType(typeof(MiniGame));
 		} 
 	}
 

@@ -59,7 +59,7 @@ public class RuntimeTextureCheck : MonoBehaviour
 		{
 			if(renderers[i] != null && ((Renderer)renderers[i]).sharedMaterial != null)
 			{
-				// cast to Texture and call CheckTextureFormat
+				// Counts the main texture's format.
 				CheckTextureFormat(((Renderer)renderers[i]).sharedMaterial.mainTexture);
 				// Also counts a second texture named _AlphaTex when the material has one.
 				CheckTextureFormat(((Renderer)renderers[i]).sharedMaterial.GetTexture("_AlphaTex"));

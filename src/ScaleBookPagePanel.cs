@@ -17,7 +17,7 @@ public class ScaleBookPagePanel : MonoBehaviour
 		// For example, a page 800 wide with 3 pages gives a panel 2400 wide.
 		rTransform.SetSizeWithCurrentAnchors( RectTransform.Axis.Horizontal, pageWidth * m_contentPages.Length );
 		// With 2 pages this is half a page, e.g. 400 for a page 800 wide.
-		float offset = (pageWidth*(((float)(m_contentPages.Length-1)))*0.5f); // also center with 3 pages
+		float offset = pageWidth*(m_contentPages.Length-1)*0.5f; // also center with 3 pages
 		if (m_contentPages.Length == 2) // hack: else only 1 page visible
 			rTransform.anchoredPosition = new Vector2 (offset, 0);
 		else 

@@ -74,7 +74,7 @@ public class SetRenderQueue : MonoBehaviour
             m_material = this.renderer.sharedMaterial;
 
 			//search for the material in the static list
-			DepthSortedMaterial match = s_materialList.Find(new Predicate<DepthSortedMaterial>(FindMatch));
+			DepthSortedMaterial match = s_materialList.Find(FindMatch);
 			// Reusing an entry keeps objects with the same material and queue settings on one
 			// material instance.
 			if (match != null)

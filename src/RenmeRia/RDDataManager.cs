@@ -66,11 +66,7 @@ namespace RenmeRia
 		{
 			get 
 			{ 
-				string countryCode = null;
-				if (countryCode == null) {
-					countryCode = GetBackupCountryCode();
-				}
-				return countryCode; 
+				return GetBackupCountryCode();
 			}
 		}
 

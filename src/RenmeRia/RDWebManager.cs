@@ -194,11 +194,9 @@ namespace RenmeRia
 			url += "&device=";
 			url += device;
 			
-			string language = RDDataManager.LanguageCode;
-			url += "&language=" + language;
+			url += "&language=" + RDDataManager.LanguageCode;
 			
-			string country = RDDataManager.CountryCode;
-			url += "&country=" + country;
+			url += "&country=" + RDDataManager.CountryCode;
 
 			// The installedApps parameter is always present. It is empty when no app ids are
 			// stored.
