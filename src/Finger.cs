@@ -8,7 +8,7 @@ public class Finger
 	/// <summary>
 	/// −1 marks a free slot that belongs to no touch.
 	/// </summary>
-	public int m_fingerID = -1;  // ID in finger array (corresponds to Touch.fingerID)
+	public int m_fingerID = -1;  // ID in finger array (corresponds to Touch.fingerId)
 	public float m_positionX = 0.0f;  // raw coordinates, absolut on screen
 	public float m_positionY = 0.0f;
 	public float m_clickPositionX = 0.0f;  // raw coordinates of click position, absolut on screen

@@ -82,7 +82,7 @@ public class LocaLanguage : IEquatable<LocaLanguage>
 	}
 
 	//
-	// ISEQUALTABLE-RELATED OVERRIDES:
+	// IEQUATABLE-RELATED OVERRIDES:
 	//
 	public bool Equals(LocaLanguage other)
 	{

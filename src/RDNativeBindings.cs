@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Native hooks. As shown, no URL can be opened, no installed apps are reported, and clearing the
+/// Native hooks. No URL can be opened, no installed apps are reported, and clearing the
 /// cache does nothing.
 /// </summary>
 public static class RDNativeBindings  {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 4: the player's taps, drags, pinches and keys in the stage, from the start.
+// The player's taps, drags, pinches and keys in the stage, from the start.
 public class InputTests
 {
 	private static void InStage(bool android = false)

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Xunit;
 
-// The map's extras (issue 7), from the start through the example's scenes.
+// The map's extras, from the start through the example's scenes.
 public class MapExtrasTests
 {
 	private static readonly Vector2[] s_swipes = { new Vector2(-1f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(0f, -1f) };

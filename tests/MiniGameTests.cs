@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: minigames, cutscenes and interactables, from the start in the stage with minigames unlocked.
+// Minigames, cutscenes and interactables, from the start in the stage with minigames unlocked.
 public class MiniGameTests
 {
 	private static readonly Vector3 s_icon = new Vector3(-3f, 1f, 0f);

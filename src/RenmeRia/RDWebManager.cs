@@ -83,9 +83,9 @@ namespace RenmeRia
 				
 			// The installed kids apps go into the suffix, which GetURL appends after its own
 			// parameters.
-			string appIDString = "&installedKidsApps=" + installedApps;
+			string installedAppsSuffix = "&installedKidsApps=" + installedApps;
 				
-			string url = GetURL("/services/kidsview/kidsview_v1.html", AppID, appIDString);
+			string url = GetURL("/services/kidsview/kidsview_v1.html", AppID, installedAppsSuffix);
 			OpenWebView("kidsView", url);
 		}
 		
@@ -150,8 +150,8 @@ namespace RenmeRia
 				popupIndex = 0;
 			}
 			
-			string locationString = "&index=" + popupIndex;
-			string url = GetURL("/services/popups/popup_v1.html", AppID, locationString);
+			string indexSuffix = "&index=" + popupIndex;
+			string url = GetURL("/services/popups/popup_v1.html", AppID, indexSuffix);
 			if (OpenWebView("popup", url)) {
 				PlayerPrefs.SetInt(key, popupIndex);
 				return true;
@@ -289,12 +289,12 @@ namespace RenmeRia
 					
 			// The impression counter is read and advanced only while an impression threshold is
 			// stored. With a threshold of 3, the popup is refused once 3 impressions are counted.
-			float? impressionthreshold = GetPlayerPrefsFloat("popups", "frequency", "impressions");
+			float? impressionThreshold = GetPlayerPrefsFloat("popups", "frequency", "impressions");
 			int impressions = 0;
-			if (impressionthreshold != null) {
+			if (impressionThreshold != null) {
 				impressions = GetPlayerPrefsInteger(0, "usage", "frequency", "impressions");
-				if (impressions >= impressionthreshold.Value) {
-					RDDataManager.Log("popup is not displayed because of frequency capping by impression (impressions=" + impressions + ",impressionThreshold=" + impressionthreshold + ")");
+				if (impressions >= impressionThreshold.Value) {
+					RDDataManager.Log("popup is not displayed because of frequency capping by impression (impressions=" + impressions + ",impressionThreshold=" + impressionThreshold + ")");
 					return false;
 				}
 			}
@@ -313,7 +313,7 @@ namespace RenmeRia
 			// The impression time and count are recorded only after the popup actually opened.
 			if (OpenPopupWithOnlineCheck()) {
 				lastPopupImpression = DateTime.Now;
-				if (impressionthreshold != null) {
+				if (impressionThreshold != null) {
 					impressions++;
 					SetPlayerPrefsInteger(impressions, "usage", "frequency", "impressions");
 				}
